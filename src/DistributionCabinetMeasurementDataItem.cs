@@ -1,0 +1,21 @@
+namespace Selvivo.Instruments
+{
+    public class DistributionCabinetMeasurementDataItem : MeasurementDataItem
+    {
+        public DistributionCabinetMeasurementDataItem(Instrument measuringdevice, string id, string descr, MeasurementDataItem parentitem, string rawdata)
+        {
+            this._measuringdevice = measuringdevice;
+            this._id = id;
+            this._descr = descr;
+            // Set through the property so the item is added to the parent's child list.
+            this.ParentItem = parentitem;
+            this._rawdata = rawdata;
+        }
+        public override string GetXMLTag()
+        {
+            // dbno is always written empty; the line breaks matter because the upload sends the
+            // XML line by line.
+            return string.Format("<DISTRIBUTIONCABINET dbno={0} id={1} txt={2}>{3}{4}</DISTRIBUTIONCABINET>{5}", "\"\"", "\"" + this.ID + "\"", "\"" + this.Descr + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Ion.Communication;
+
+namespace Selvivo.Instruments
+{
+    public partial class MetrelMultiservicerXA : MetrelBetaGT
+    {
+    }
+}

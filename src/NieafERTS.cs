@@ -1,0 +1,23 @@
+using System.IO.Ports;
+using System.Windows.Forms;
+using System.ComponentModel;
+using Selvivo.Core;
+
+namespace Selvivo.Instruments
+{
+    [Description("Nieaf Smitt - ERTS")]
+    public class NieafERTS : NieafSmittInstrument
+    {
+
+        public NieafERTS()
+            : base()
+        {
+            // Records in the download are split on this marker, and a separator change must match
+            // the instrument's output.
+            measurementSeperator = "OBJECT:";
+            protocol = new InstrumentNieafERTSProtocol();
+            DeviceType = "ERT-S";
+        }
+
+    }
+}

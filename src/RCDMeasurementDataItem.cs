@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Forms;
+using Selvivo.Core;
+using Ion.Sdk.Ddr;
+using Ion.Sdk.Idi;
+using Ion.Sdk.Ici;
+
+namespace Selvivo.Instruments
+{
+    /// <summary>
+    /// Protective-device record; its four properties are read back by position, so their insertion
+    /// order fixes which XML attribute each value lands in.
+    /// </summary>
+    public class RCDMeasurementDataItem : MeasurementDataItem
+    {
+
+        #region constructors and inits
+        private RCDMeasurementDataItem()
+        {
+            // Properties[0] to [3] in GetXMLTag depend on this order: nominal current, nominal
+            // fault current, type, characteristic.
+            this._properties.Add(new Property("1", "nominalcurrent", null));
+            this._properties.Add(new Property("2", "nominalfaultcurrent", null));
+            this._properties.Add(new Property("3", "type", null));
+            this._properties.Add(new Property("4", "characteristic", null));
+        }
+
+        public RCDMeasurementDataItem(Instrument measuringdevice, string id, string descr, MeasurementDataItem parentitem, string rawdata) : this()
+        {
+            this._measuringdevice = measuringdevice;
+            this._id = id;
+            this._descr = descr;
+            this.ParentItem = parentitem;
+            this._rawdata = rawdata;
+        }
+
+        #endregion
+
+        #region publics
+        public override string GetXMLTag()
+        {
+            // Values are wrapped in quotes without escaping, so a quote in ID, Descr or a property
+            // value breaks the attribute; dbno is always written empty.
+            return string.Format("<RCD dbno={0} id={1} txt={2} nominalcurrent={3} nominalfaultcurrent={4} type={5} characteristic={6}>{7}{8}</RCD>{9}", "\"\"",
+                "\"" + this.ID + "\"",
+                "\"" + this.Descr + "\"",
+                "\"" + this.Properties[0].Value + "\"",
+                "\"" + this.Properties[1].Value + "\"",
+                "\"" + this.Properties[2].Value + "\"",
+                "\"" + this.Properties[3].Value + "\"",
+                Environment.NewLine,
+                this.Childs.GetXMLTag(),
+                Environment.NewLine);
+        }
+        #endregion
+    }
+}
