@@ -1,7 +1,4 @@
 using System.Windows.Forms;
-using Ion.Code;
-using Ion.Data;
-using Ion.Firmware.Idi;
 
 namespace Selvivo.Instruments {
     /// <summary>

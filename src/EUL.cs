@@ -3,9 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Ici;
-using Ion.Zeus.Idis.Selvivo;
 using Selvivo.Instruments.Resources;
 
 namespace Selvivo.Instruments

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Selvivo.Instruments.Resources;
+using SelvivoDbTypes = Selvivo.Instruments;
 
 namespace Selvivo.Instruments
 {

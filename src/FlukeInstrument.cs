@@ -5,6 +5,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.IO.Ports;
 using Selvivo.Instruments.Resources;
+using SelvivoDbTypes = Selvivo.Instruments;
 
 
 namespace Selvivo.Instruments

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Ion.Data;
 
 namespace Selvivo.Instruments {
     /// <summary>

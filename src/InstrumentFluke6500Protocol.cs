@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selvivo.Instruments.Resources;
+using SelvivoDbTypes = Selvivo.Instruments;
 
 namespace Selvivo.Instruments
 {

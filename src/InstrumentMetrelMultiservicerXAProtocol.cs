@@ -1,7 +1,4 @@
-using Ion.Model;
 using Selvivo.Instruments.Resources;
-using Selvivo.Parser.Base;
-using Selvivo.Project.Base.Measurements;
 using System;
 using System.Collections.Generic;
 using Measurement = Selvivo.Instruments.Measurement;
@@ -945,12 +942,12 @@ namespace Selvivo.Instruments
         {
             if (meas.Type.Equals(Measurement.ObjectTypes.FM_Device))
             {
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).ObjectID = values[2].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).L0 = values[0].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).L1 = values[1].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).ObjectBrand = values[14].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).ObjectType = values[15].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).Testcode = values[6].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).ObjectID = values[2].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).L0 = values[0].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).L1 = values[1].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).ObjectBrand = values[14].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).ObjectType = values[15].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).Testcode = values[6].ToString();
             }
         }
 
@@ -962,9 +959,9 @@ namespace Selvivo.Instruments
         {
             if (meas.Type.Equals(Measurement.ObjectTypes.FM_Device))
             {
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).ObjectID = values[1].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).L0 = values[2].ToString();
-                (meas.Object as Selvivo.Project.Base.Measurements.MeasurementObject02).L1 = values[3].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).ObjectID = values[1].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).L0 = values[2].ToString();
+                (meas.Object as Selvivo.Instruments.MeasurementObject02).L1 = values[3].ToString();
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Windows.Forms;
 
-using Selvivo.Core;
 using Selvivo.Instruments.Resources;
 
 namespace Selvivo.Instruments

@@ -126,6 +126,7 @@ namespace Selvivo.Instruments
                             Boolean Max = lines[j].EndsWith("!");
                             lines[j] = lines[j].Replace("!", "");
                             Boolean Skip = false;
+                            String var;
 
                             // Each case leaves in value the reading that is stored under
                             // codes[desc] below. Cases that set Skip store everything themselves.
@@ -140,7 +141,7 @@ namespace Selvivo.Instruments
                                         // separator.
                                         value = value.Replace(".", "0" + StringParser.NumberDecimalSeparator);
                                     }
-                                    String var = meas.getValue(239);
+                                    var = meas.getValue(239);
                                     if (var == null)
                                     {
                                         if (meas.Values.Length == PC)

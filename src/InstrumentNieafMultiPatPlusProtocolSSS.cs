@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Ion.Generic;
-using Ion.Data;
-using Ion.Firmware.Idi;
-using Ion.Firmware.Idi.Ddr;
-using Ion.Firmware.Idi.Ddr.Instrument;
-using Ion.Firmware.Idi.Ddr.Instrument.Special;
-using Ion.Firmware.Idi.Ddr.Objecttype;
 
 namespace Selvivo.Instruments {
     [System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    internal class InstrumentNieafMultiPatPlusProtocolSSS : Instrument.InstrumentProtocol {
+    internal class InstrumentNieafMultiPatPlusProtocolSSS : InstrumentProtocol {
         public InstrumentNieafMultiPatPlusProtocolSSS()
             : base() {
             codes = new int[] {

@@ -1,6 +1,3 @@
-using Selvivo.Core;
-using Selvivo.Core.Measurements;
-using Selvivo.Core.Measurements.MeasurementObjects;
 using System;
 using System.Collections.Generic;
 

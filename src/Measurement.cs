@@ -14,6 +14,32 @@ namespace Selvivo.Instruments
     public class Measurement
     {
         /// <summary>
+        /// Results as the Fluke parsers set them.
+        /// </summary>
+        public static class Results
+        {
+            public const int Fail = 0;
+            public const int Pass = 1;
+        }
+        /// <summary>
+        /// Results as the Nieaf file imports set them.
+        /// </summary>
+        public static class ResultCodes
+        {
+            public const int Failed = 0;
+            public const int Passed = 1;
+            public const int Unknown = 3;
+        }
+        /// <summary>
+        /// Results as the Megger file import sets them.
+        /// </summary>
+        public enum ResultTypes
+        {
+            Failed = 0,
+            OK = 1,
+            OtherResult = 3
+        }
+        /// <summary>
         /// Types of objects which can be transferred.
         /// </summary>
         public enum ObjectTypes

@@ -6,9 +6,6 @@ using System.Text;
 using Selvivo.Instruments;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Ion.Sdk.Idi;
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Ici;
 using Selvivo.Instruments.Resources;
 
 
@@ -1413,7 +1410,7 @@ namespace Selvivo.Instruments
         /// the object's ID. The cast requires meas.Object to be a MeasurementObject02; any other
         /// type throws.
         /// </summary>
-        public override bool CreateMeasurementDeviceTypeFieldValues(ref Ion.Sdk.Ddr.Measurement meas)
+        public override bool CreateMeasurementDeviceTypeFieldValues(ref Measurement meas)
         {
             // Clearing first keeps repeated calls from adding duplicate "1" entries.
             meas.MeasurementDeviceTypeFieldValues.Clear();

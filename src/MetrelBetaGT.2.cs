@@ -1,13 +1,10 @@
-using Selvivo.Jezgro;
-using Selvivo.Managers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace Selvivo.Instruments
 {
-    [Description("Metrel - BetaGT")]
-    public class MetrelBetaGT : Instrument, ITestFunctions, IDownloadTestCode, IUploadResult, IDetectDevice, IDownloadMeasurements, IDeleteMeasurements, IDownloadMeasurementsRS232
+    public partial class MetrelBetaGT : Instrument, ITestFunctions, IDownloadTestCode, IUploadResult, IDetectDevice, IDownloadMeasurements, IDeleteMeasurements, IDownloadMeasurementsRS232
     {
         /// <summary>
         /// Builds the 36-character setup string for the instrument. Each test function writes fixed
@@ -1308,6 +1305,127 @@ namespace Selvivo.Instruments
             }
 
             return chaine;
+        }
+
+        /// <summary>
+        /// The reverse of GetTestCode: reads the 36-character code slot by slot and sets the
+        /// matching modes and values active in _testfunctions, so that GetTestCode afterwards gives
+        /// the same code. A character GetTestCode never writes at a slot leaves that setting as it
+        /// is. As in GetTestCode, the values of a disabled function go to the mode used before it
+        /// was disabled, or to "SI".
+        /// </summary>
+        public virtual void SetValuesForTestCode(string testcode)
+        {
+            // Position 0: "H".."K" (or "L".."O"), VT enabled adds one, PT enabled adds two.
+            int i = "HIJKLMNO".IndexOf(testcode[0]) % 4;
+            if (i >= 0)
+            {
+                SetTestModeForTestCode("VT", i % 2, "DI", "EN");
+                SetTestModeForTestCode("PT", i / 2, "DI", "EN");
+            }
+
+            ITestMode IM = SetTestModeForTestCode("EB", testcode[14] - '0', "DI", "SI", "CO");
+            // Position 1 is the limit digit and position 2 the current combined with the range.
+            int digit = "012345678".IndexOf(testcode[1]);
+            i = "234BCDFGH".IndexOf(testcode[2]);
+            if (digit >= 0 && i >= 0)
+            {
+                SetTestModeFunctionValueForTestCode(IM, "CU", i / 3);
+                SetTestModeFunctionValueForTestCode(IM, "LI", i % 3 * 9 + digit);
+            }
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[8]));
+
+            IM = SetTestModeForTestCode("IN", testcode[15] - '0', "DI", "SI", "CO");
+            SetVoltageAndLimitForTestCode(IM, "0123456789ABCDEFGH", 9, testcode[3]);
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[9]));
+
+            IM = SetTestModeForTestCode("IP", testcode[26] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[25]));
+            SetVoltageAndLimitForTestCode(IM, "0123456789ABCDEFGH", 9, testcode[24]);
+
+            IM = SetTestModeForTestCode("SL", testcode[16] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789ABCDEF".IndexOf(testcode[4]));
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[10]));
+
+            IM = SetTestModeForTestCode("SP", testcode[29] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[28]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789".IndexOf(testcode[27]));
+
+            IM = SetTestModeForTestCode("LE", testcode[18] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[12]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789ABCDEF".IndexOf(testcode[6]));
+
+            IM = SetTestModeForTestCode("TL", testcode[19] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[13]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456".IndexOf(testcode[7]));
+
+            IM = SetTestModeForTestCode("CC", testcode[23] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[22]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789AB".IndexOf(testcode[21]));
+
+            // "AU" keeps only its input value; multiplier and phase belong to "SI".
+            IM = SetTestModeForTestCode("RC", testcode[35] - '0', "DI", "SI", "AU");
+            SetTestModeFunctionValueForTestCode(IM, "IN", "012".IndexOf(testcode[32]));
+            if (IM.ID.Equals("AU", StringComparison.OrdinalIgnoreCase))
+            {
+                IM = _testfunctions.Find(itf => itf.ID.Equals("RC", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase));
+            }
+            SetTestModeFunctionValueForTestCode(IM, "MU", "012".IndexOf(testcode[33]));
+            SetTestModeFunctionValueForTestCode(IM, "PH", "012".IndexOf(testcode[34]));
+
+            IM = SetTestModeForTestCode("PO", testcode[31] - '0', "DI", "SI");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456".IndexOf(testcode[30]));
+        }
+
+        /// <summary>
+        /// Activates modes[index] of the function with this ID (an index outside modes changes
+        /// nothing) and returns the mode whose values GetTestCode encodes: the active mode or, for
+        /// "DI", the mode used before it, or "SI".
+        /// </summary>
+        internal ITestMode SetTestModeForTestCode(string id, int index, params string[] modes)
+        {
+            ITestFunction IT = _testfunctions.Find(itf => itf.ID.Equals(id, StringComparison.OrdinalIgnoreCase));
+            if (index >= 0 && index < modes.Length)
+            {
+                IT.SetITestModeWithSpecifiedIDToActive(modes[index]);
+            }
+            ITestMode IM = IT.GetActiveITestModes()[0];
+            if (IM.ID.Equals("DI", StringComparison.OrdinalIgnoreCase))
+            {
+                IM = IT.GetPreviousActiveITestMode();
+                if (IM == null || IM.ID.Equals("DI", StringComparison.OrdinalIgnoreCase))
+                {
+                    IM = IT.TestModes.Find(itm => itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase));
+                }
+            }
+            return IM;
+        }
+
+        /// <summary>
+        /// Makes value ID index ("0", "1", ...) the active value of the mode function with this
+        /// ID. Callers pass the position of the code character in the list of characters
+        /// GetTestCode writes for the values in turn; -1 (not in the list) changes nothing.
+        /// </summary>
+        internal void SetTestModeFunctionValueForTestCode(ITestMode IM, string id, int index)
+        {
+            if (index >= 0)
+            {
+                IM.TestModeFunctions.Find(itmf => itmf.ID.Equals(id, StringComparison.OrdinalIgnoreCase)).SetITestModeFunctionValueWithSpecifiedIDToActive(index.ToString());
+            }
+        }
+
+        /// <summary>
+        /// One character holds voltage and limit: chars lists the limit characters for voltage
+        /// "0", then as many for voltage "1".
+        /// </summary>
+        internal void SetVoltageAndLimitForTestCode(ITestMode IM, string chars, int count, char c)
+        {
+            int i = chars.IndexOf(c);
+            if (i >= 0)
+            {
+                SetTestModeFunctionValueForTestCode(IM, "VO", i / count);
+                SetTestModeFunctionValueForTestCode(IM, "LI", i % count);
+            }
         }
     }
 }

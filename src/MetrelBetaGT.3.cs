@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
-using Ion.Sdk;
-using Ion.Val;
 
 namespace Selvivo.Instruments
 {

@@ -1,15 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Selvivo.Instruments.Resources;
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Idi.RS232;
-using Ion.Sdk.Idi;
-using Ion.Sdk.Idi.Usb.MT2010NoaHid;
-using Ion.Sdk.Idi.Usb.MT8817TveGctHid;
-using Ion.Sdk.Idi.Usb.MT2100NoaHid;
-using Ion.Sdk.Idi.FakeDevice;
-using Ion.Sdk.Ici.Measurement;
-using Ion.Sdk.Ici;
 
 namespace Selvivo.Instruments
 {

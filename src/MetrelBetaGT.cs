@@ -38,30 +38,7 @@ namespace Selvivo.Instruments
 
         private const int OBJECTIDLENGTH = 13;
 
-        private enum DownloadState
-        {
-            EnterSerialMode,
-            ReadAnalyzerParams,
-            GetNumberOfMeasurements,
-            GetNumberOfMeasurementsFail,
-            GetData,
-            InitFail
-        }
-
         private DownloadState _downloadstate;
-
-        private enum UploadState
-        {
-            EnterSerialMode,
-            ReadAnalyzerParams,
-            UploadTestCode,
-            GetNumberOfMeasurements,
-            GetNumberOfMeasurementsFail,
-            PollForMeasurement,
-            PollForMeasurementFail,
-            DownloadData,
-            InitFail
-        }
 
         private UploadState _uploadstate;
 
@@ -86,9 +63,9 @@ namespace Selvivo.Instruments
         private Int32? _recordcount = 0;
         private Boolean searchingforinstrument = true;
 
-        public event Instrument.DeviceUploadingEventHandler DeviceUploading;
+        public event DeviceUploadingEventHandler DeviceUploading;
 
-        public event Instrument.DeviceUploadingFinishedEventHandler DeviceUploadingFinished;
+        public event DeviceUploadingFinishedEventHandler DeviceUploadingFinished;
 
         #region Constructors/Destructors
         /// <summary> Constructor Metrel BetaGT </summary>
@@ -329,7 +306,7 @@ namespace Selvivo.Instruments
                                     }
                                     _currentrecord++;
                                     LastReceipTime = System.DateTime.Now.Ticks;
-                                    onReceivingData(new InstrumentEventArgs((long)_currentrecord));
+                                    onReceivingData(new InstrumentEventArgs(_currentrecord));
                                 }
                                 else
                                 {

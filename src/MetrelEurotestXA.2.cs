@@ -5,8 +5,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Idi;
 
 namespace Selvivo.Instruments
 {

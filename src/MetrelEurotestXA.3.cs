@@ -1,6 +1,3 @@
-using Ion.Data;
-using Ion.Util;
-using Selvivo.Instruments.Classes;
 using Selvivo.Instruments.Resources;
 using System;
 using System.IO.Ports;
@@ -25,7 +22,7 @@ namespace Selvivo.Instruments
                 // its slot and later indexes stay aligned. For example
                 // "#S272;1;0;0;1;1;0;230;230;0;50" splits to ["", "1", "0", "0", "1", ...], so [0]
                 // is the empty text that was in front of the first ';'.
-                string[] array = base.RawData.Replace("#S272", "").Split(new string[1] { ";" }, StringSplitOptions.None);
+                string[] array = this.RawData.Replace("#S272", "").Split(new string[1] { ";" }, StringSplitOptions.None);
                 // The status is read before the kind, so Passed is set even for kinds the switch
                 // below does not handle.
                 string text = array[3];
@@ -37,21 +34,21 @@ namespace Selvivo.Instruments
                     switch (text)
                     {
                         case "0":
-                            base.Passed = 1;
+                            this.Passed = 1;
                             break;
                         case "1":
-                            base.Passed = 2;
+                            this.Passed = 2;
                             break;
                         case "2":
-                            base.Passed = 0;
+                            this.Passed = 0;
                             break;
                         case "3":
                         case "5":
                         case "6":
-                            base.Passed = 3;
+                            this.Passed = 3;
                             break;
                         case "4":
-                            base.Passed = 0;
+                            this.Passed = 0;
                             break;
                     }
                 }
@@ -67,51 +64,51 @@ namespace Selvivo.Instruments
                     // single phase or one of the two three-phase rotations. If [6] is any other
                     // value, only the two system values are added and there is no suffix.
                     case "1":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Voltage_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Voltage_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_VoltSystemSet, GetVoltSystem(array[4]), array[4]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_VoltSystemFound, GetVoltSystem(array[5]), array[5]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Voltage_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Voltage_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_VoltSystemSet, GetVoltSystem(array[4]), array[4]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_VoltSystemFound, GetVoltSystem(array[5]), array[5]));
                         if (array[6].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Voltage_1Phase;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Voltage_1Phase;
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Voltage_1Phase;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Voltage_1Phase;
                             // Within single phase, system code "1" labels [7]–[9] as L-N, L-PE and
                             // N-PE, and only that layout maps [7] onto the sheet field
                             // Distr_U_L1N. Every other code labels the same three slots as U21,
                             // U1pe and U2pe, and maps nothing.
                             if (array[4] == "1")
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_Uln, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7], MeasurementSheet_MeasurementValues.Distr_U_L1N));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_Ulpe, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_Unpe, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_Uln, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7], MeasurementSheet_MeasurementValues.Distr_U_L1N));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_Ulpe, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_Unpe, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
                             }
                             else
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U21, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U1pe, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U2pe, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U21, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U1pe, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U2pe, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
                             }
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_FREKV, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Hz, array[10]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_FREKV, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Hz, array[10]));
                         }
                         else if (array[6].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
                             // The 123 and 321 rotations read the same slots [7]–[10] and differ
                             // only in the suffix.
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase123;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase123;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U21, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U31, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U32, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_FREKV, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Hz, array[10]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase123;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase123;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U21, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U31, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U32, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_FREKV, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Hz, array[10]));
                         }
                         else if (array[6].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase321;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase321;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U21, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U31, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U32, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_FREKV, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Hz, array[10]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase321;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Voltage_3Phase321;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U21, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U31, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_U32, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Voltage_FREKV, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Hz, array[10]));
                         }
                         break;
                     // Insulation. Here the sub-mode in [2] selects the conductor pair, and [4] is
@@ -120,93 +117,93 @@ namespace Selvivo.Instruments
                     // field.
                     case "2":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Insulation_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Insulation_Descr;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Uiso, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Insulation_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Insulation_Descr;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Uiso, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
                             text = array[2];
                             switch (text)
                             {
                                 case "0":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN;
                                     // L-N resistance uses the overload that takes the "MOhm" text
                                     // and has no sheet mapping. L-PE and N-PE use the overload
                                     // that maps onto Group_Isolation_L1PE or Group_Isolation_NPE.
                                     // Only those two reach the measurement sheet.
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LN, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LN, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                                     break;
                                 case "1":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                                     break;
                                 case "2":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_NPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_NPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_NPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_NPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                                     break;
                                 // Combined modes put all resistances first and then all Um
                                 // voltages, in the same pair order, so the slot numbers move with
                                 // the number of pairs. ALL uses [6]–[11]; the two-pair modes use
                                 // [6]–[9].
                                 case "3":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LN, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LN, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_NPE, array[11], Messages.MetrelEurotestXA_Measurement_Unit_V, array[11]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LN, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LN, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_NPE, array[11], Messages.MetrelEurotestXA_Measurement_Unit_V, array[11]));
                                     break;
                                 case "4":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE_NPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_NPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LPE_NPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_NPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
                                     break;
                                 case "5":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN_LPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LN, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[5], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LN, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_LN_LPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LN, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LN, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_LPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
                                     break;
                                 // Line-to-line modes (6–9) use only the "MOhm" overload, so none
                                 // of their values are mapped to the sheet.
                                 case "6":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L2;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L2;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L2;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L2;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                                     break;
                                 case "7":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L3;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L3;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L3, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L3, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L3;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L1L3;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L3, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L3, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                                     break;
                                 case "8":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L2L3;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L2L3;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L2L3, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L2L3, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L2L3;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_L2L3;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L2L3, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L2L3, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                                     break;
                                 case "9":
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL3;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL3;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L3, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L2L3, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[8], array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L3, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L2L3, array[11], Messages.MetrelEurotestXA_Measurement_Unit_V, array[11]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL3;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Insulation_ALL3;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[6], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L1L3, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_R_L2L3, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[8], array[5], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L1L3, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Insulation_Um_L2L3, array[11], Messages.MetrelEurotestXA_Measurement_Unit_V, array[11]));
                                     break;
                             }
                             break;
@@ -215,153 +212,153 @@ namespace Selvivo.Instruments
                     // results from [5]. Mode 2 (CONTLOOP) uses [4] and [5] as current and voltage
                     // and passes [6] alongside its resistances instead.
                     case "3":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Continuity_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Continuity_Descr;
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Continuity_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Continuity_Descr;
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mA;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mA;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mA;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mA;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
                         }
                         else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mA;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mA;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mA;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mA;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_CONTLOOP;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_CONTLOOP;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_I, array[4], Messages.MetrelEurotestXA_Measurement_Unit_A, array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_U, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Re_sb, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[6]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rpe, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[6]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Re_outlet, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], "", array[6]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_CONTLOOP;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_CONTLOOP;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_I, array[4], Messages.MetrelEurotestXA_Measurement_Unit_A, array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_U, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Re_sb, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[6]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rpe, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[6]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Re_outlet, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], "", array[6]));
                         }
                         else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mALPE;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mALPE;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mALPE;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_200mALPE;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
                         }
                         else if (array[2].Equals("4", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mALPE;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mALPE;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mALPE;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity_TestMode_7mALPE;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
                         }
                         break;
                     // Line impedance. The fuse fields and [8]–[11] are added for every sub-mode
                     // before the sub-mode suffix is chosen. [4] keeps its raw code with no
                     // conversion. [7] goes with the short-circuit current.
                     case "4":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Zline_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Zline_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_FuseType, array[4], array[4]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_FuseI, array[5], "", array[5]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_Fuset, array[6], "", array[6]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Zline_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Zline_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_FuseType, array[4], array[4]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_FuseI, array[5], "", array[5]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_Fuset, array[6], "", array[6]));
                         // Z and IscStd here are the only line-impedance values written to the
                         // sheet (Distr_Circuit_Zinternal and its Ik).
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_Z, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal, isGood: false));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscStd, array[9], Messages.MetrelEurotestXA_Measurement_Unit_A, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal_Ik, isGood: false, array[7], ""));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_R, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_X1, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_Z, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal, useastestcode: false));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscStd, array[9], Messages.MetrelEurotestXA_Measurement_Unit_A, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal_Ik, useastestcode: false, array[7], ""));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_R, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_X1, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
                         // Sub-mode 0 adds no extra values; the label Zline_Z is reused as the ID
                         // suffix.
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Zline_Z;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zline_Z;
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Zline_Z;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zline_Z;
                         }
                         else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLN;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLN;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMaxLN, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMinLN, array[13], Messages.MetrelEurotestXA_Measurement_Unit_A, array[13]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLN;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLN;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMaxLN, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMinLN, array[13], Messages.MetrelEurotestXA_Measurement_Unit_A, array[13]));
                             // Sub-modes 1 and 2 add a second IscStd entry under the same label
                             // from a later slot ([14] or [16]), so Values then holds two entries
                             // with that name.
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscStd, array[14], Messages.MetrelEurotestXA_Measurement_Unit_A, array[14], array[7], ""));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscStd, array[14], Messages.MetrelEurotestXA_Measurement_Unit_A, array[14], array[7], ""));
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLL;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLL;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMax3ph, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMin3ph, array[13], Messages.MetrelEurotestXA_Measurement_Unit_A, array[13]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMax2ph, array[14], Messages.MetrelEurotestXA_Measurement_Unit_A, array[14]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMin2ph, array[15], Messages.MetrelEurotestXA_Measurement_Unit_A, array[15]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscStd, array[16], Messages.MetrelEurotestXA_Measurement_Unit_A, array[16], array[7], ""));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLL;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zline_ZmOhmLL;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMax3ph, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMin3ph, array[13], Messages.MetrelEurotestXA_Measurement_Unit_A, array[13]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMax2ph, array[14], Messages.MetrelEurotestXA_Measurement_Unit_A, array[14]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscMin2ph, array[15], Messages.MetrelEurotestXA_Measurement_Unit_A, array[15]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zline_IscStd, array[16], Messages.MetrelEurotestXA_Measurement_Unit_A, array[16], array[7], ""));
                         }
                         break;
                     // Loop impedance. [4] is the voltage system and [5]–[7] the fuse data, added
                     // for every sub-mode. [8] goes with each current value.
                     case "5":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Zloop_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Zloop_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_VoltSystemSet, GetVoltSystem(array[4]), array[4]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_FuseType, array[5], array[5]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_FuseI, array[6], "", array[6]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Fuset, array[7], "", array[7]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Zloop_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Zloop_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_VoltSystemSet, GetVoltSystem(array[4]), array[4]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_FuseType, array[5], array[5]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_FuseI, array[6], "", array[6]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Fuset, array[7], "", array[7]));
                         // Sub-modes 0 and 1 share one layout. Here system code "3" or "4" gives
                         // the paired Z1/Z2 and Isc1/Isc2 values, which are not mapped to the
                         // sheet. Any other code gives Z, Isc, R and X1, mapped to
                         // Distr_Circuit_Zcirc.
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase) || array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Zloop_Fuse;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zloop_Fuse;
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Zloop_Fuse;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zloop_Fuse;
                             if (array[4].Equals("3", StringComparison.OrdinalIgnoreCase) || array[4].Equals("4", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z1, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc1, array[11], Messages.MetrelEurotestXA_Measurement_Unit_A, array[11], array[8], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc2, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12], array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z1, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc1, array[11], Messages.MetrelEurotestXA_Measurement_Unit_A, array[11], array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc2, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12], array[8], ""));
                             }
                             else
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc, isGood: false));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc, array[10], Messages.MetrelEurotestXA_Measurement_Unit_A, array[10], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc_Ik, isGood: false, array[8], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_R, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_X1, array[12], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[12]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc, useastestcode: false));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc, array[10], Messages.MetrelEurotestXA_Measurement_Unit_A, array[10], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc_Ik, useastestcode: false, array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_R, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_X1, array[12], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[12]));
                             }
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Zloop_mOhmLLP;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zloop_mOhmLLP;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc, isGood: false));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc, array[10], Messages.MetrelEurotestXA_Measurement_Unit_A, array[10], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc_Ik, isGood: false, array[8], ""));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_R, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_X1, array[12], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[12]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Zloop_mOhmLLP;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zloop_mOhmLLP;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc, useastestcode: false));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc, array[10], Messages.MetrelEurotestXA_Measurement_Unit_A, array[10], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc_Ik, useastestcode: false, array[8], ""));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_R, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_X1, array[12], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[12]));
                         }
                         else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase) || array[2].Equals("4", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Zloop_RCD;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zloop_RCD;
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Zloop_RCD;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Zloop_RCD;
                             if (array[4].Equals("3", StringComparison.OrdinalIgnoreCase) || array[4].Equals("4", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc, isGood: false));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscStd0, array[10], Messages.MetrelEurotestXA_Measurement_Unit_A, array[10], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc_Ik, isGood: false, array[8], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_R, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_X1, array[12], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[12]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscMaxLPE, array[13], Messages.MetrelEurotestXA_Measurement_Unit_A, array[13]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscMinLPE, array[14], Messages.MetrelEurotestXA_Measurement_Unit_A, array[14]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscStd1, array[15], Messages.MetrelEurotestXA_Measurement_Unit_A, array[15], array[8], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Ut, array[16], Messages.MetrelEurotestXA_Measurement_Unit_V, array[16]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc, useastestcode: false));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscStd0, array[10], Messages.MetrelEurotestXA_Measurement_Unit_A, array[10], MeasurementSheet_MeasurementValues.Distr_Circuit_Zcirc_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zcirc_Ik, useastestcode: false, array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_R, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_X1, array[12], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[12]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscMaxLPE, array[13], Messages.MetrelEurotestXA_Measurement_Unit_A, array[13]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscMinLPE, array[14], Messages.MetrelEurotestXA_Measurement_Unit_A, array[14]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_IscStd1, array[15], Messages.MetrelEurotestXA_Measurement_Unit_A, array[15], array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Ut, array[16], Messages.MetrelEurotestXA_Measurement_Unit_V, array[16]));
                             }
                             else
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z1, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc1, array[11], Messages.MetrelEurotestXA_Measurement_Unit_A, array[11], array[8], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc2, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12], array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z1, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Z2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc1, array[11], Messages.MetrelEurotestXA_Measurement_Unit_A, array[11], array[8], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Zloop_Isc2, array[12], Messages.MetrelEurotestXA_Measurement_Unit_A, array[12], array[8], ""));
                             }
                         }
                         break;
@@ -369,70 +366,70 @@ namespace Selvivo.Instruments
                     // so the generic RCD name set first survives only when [2] is some other
                     // value.
                     case "6":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_RCD_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_RCD_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_VoltSystem, GetVoltSystem(array[4]), array[4]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_RCD_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_RCD_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_VoltSystem, GetVoltSystem(array[4]), array[4]));
                         // Idn is created with the A unit plus the "mA" text, the same pattern used
                         // for "MOhm" and "ms" elsewhere.
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Idn, array[5], Messages.MetrelEurotestXA_Measurement_Unit_A, "mA", array[5]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Idn, array[5], Messages.MetrelEurotestXA_Measurement_Unit_A, "mA", array[5]));
                         // [6] can list several RCD types separated by '#'. Empty pieces are
                         // dropped, so an empty field adds no type value and "##" adds nothing
                         // extra. Each remaining piece adds its own value under the RCD description
                         // label, and repeats are kept.
                         foreach (string src in array[6].Split(new string[1] { "#" }, StringSplitOptions.RemoveEmptyEntries))
                         {
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Descr, GetEarthLeakSwitchType(src), src));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Descr, GetEarthLeakSwitchType(src), src));
                         }
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDt;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDt;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_MUL_ind, array[7], "", array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDt;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDt;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_MUL_ind, array[7], "", array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
                             // Trip time and trip current are mapped only to the EarthLeak line
                             // groups (Group_EarthLeak_T / _I), with no sheet-level field.
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_t, array[9], Messages.MetrelEurotestXA_Measurement_Unit_s, array[9], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, isGood: false));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_t, array[9], Messages.MetrelEurotestXA_Measurement_Unit_s, array[9], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, useastestcode: false));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
                         }
                         else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDI;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDI;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_I, array[8], Messages.MetrelEurotestXA_Measurement_Unit_A, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_I, isGood: false));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uci, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_t, array[10], Messages.MetrelEurotestXA_Measurement_Unit_s, array[10], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, isGood: false));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDI;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDI;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_I, array[8], Messages.MetrelEurotestXA_Measurement_Unit_A, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_I, useastestcode: false));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uci, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_t, array[10], Messages.MetrelEurotestXA_Measurement_Unit_s, array[10], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, useastestcode: false));
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDauto;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDauto;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDauto;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDauto;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
                             // In auto mode only the ×1 trip times ([10] and [11]) go to
                             // Group_EarthLeak_T. The ½× and ×5 times are plain values carrying the
                             // "ms" text.
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx120, array[8], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx12180, array[9], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[9]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx10, array[10], Messages.MetrelEurotestXA_Measurement_Unit_s, array[10], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, isGood: false));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx1180, array[11], Messages.MetrelEurotestXA_Measurement_Unit_s, array[11], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, isGood: false));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx50, array[12], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[12]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx5180, array[13], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[13]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc, array[14], Messages.MetrelEurotestXA_Measurement_Unit_V, array[14]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx120, array[8], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx12180, array[9], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[9]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx10, array[10], Messages.MetrelEurotestXA_Measurement_Unit_s, array[10], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, useastestcode: false));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx1180, array[11], Messages.MetrelEurotestXA_Measurement_Unit_s, array[11], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_EarthLeak_T, useastestcode: false));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx50, array[12], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[12]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_tx5180, array[13], Messages.MetrelEurotestXA_Measurement_Unit_s, "ms", array[13]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc, array[14], Messages.MetrelEurotestXA_Measurement_Unit_V, array[14]));
                         }
                         else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDuc;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDuc;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Rl, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_RCD_RCDuc;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_RCD_RCDuc;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Ulim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Rl, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
                             // The second contact-voltage pair [10]/[11] exists only for
                             // voltage-system codes "3" and "4"; for other codes those slots are
                             // not read.
                             if (array[4].Equals("3", StringComparison.OrdinalIgnoreCase) || array[4].Equals("4", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Rl2, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Uc2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_RCD_Rl2, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
                             }
                         }
                         break;
@@ -440,186 +437,186 @@ namespace Selvivo.Instruments
                     // (Ro) instead reads [4] as the distance, skips [5], and passes nothing
                     // alongside its values.
                     case "8":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_EARTH_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_Descr;
+                        this.ID = Messages.MetrelEurotestXA_Measurement_EARTH_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_Descr;
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_3W;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_3W;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rc, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rp, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_3W;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_3W;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rc, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rp, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
                         }
                         else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_1CLAMP;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_1CLAMP;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rk, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rc, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rp, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_1CLAMP;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_1CLAMP;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rk, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rc, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rp, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[4]));
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_2CLAMPS;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_2CLAMPS;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_2CLAMPS;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_2CLAMPS;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
                         }
                         else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_Ro;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_Ro;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Distance, array[4], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Ro, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rc, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rp, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_Ro;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_Ro;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Distance, array[4], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Ro, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rc, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_Rp, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
                         }
                         break;
                     case "9":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Current_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Current_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Current_I, array[5], Messages.MetrelEurotestXA_Measurement_Unit_A, array[5], "", array[4]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Current_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Current_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Current_I, array[5], Messages.MetrelEurotestXA_Measurement_Unit_A, array[5], "", array[4]));
                         break;
                     // Kind numbers 7 and 10–12 have no case and are left unnamed. The same applies
                     // to any kind not listed.
                     case "13":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Sensor_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Sensor_Descr;
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Sensor_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Sensor_Descr;
                         // In this overload the [4] field comes before the "" argument, while
                         // continuity-style values pass "" first and the field second. The order
                         // decides which slot of the value object receives it, so do not swap them
                         // when copying a line.
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Sensor_E, array[5], Messages.MetrelEurotestXA_Measurement_Unit_lux, array[5], array[4], ""));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Sensor_E, array[5], Messages.MetrelEurotestXA_Measurement_Unit_lux, array[5], array[4], ""));
                         break;
                     case "14":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_IMD_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_IMD_Descr;
+                        this.ID = Messages.MetrelEurotestXA_Measurement_IMD_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_IMD_Descr;
                         // For IMD the mode is in [4], not [2]. [5] goes with R1/R2 in mode "1" and
                         // with I1/I2 in mode "2", in the opposite argument position in each case.
                         if (array[4].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_OFF;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_OFF;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I1, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R1, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_OFF;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_OFF;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I1, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R1, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
                         }
                         else if (array[4].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_R;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_R;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I1, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R1, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], array[5], ""));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], array[5], ""));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_R;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_R;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I1, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R1, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], array[5], ""));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], array[5], ""));
                         }
                         else if (array[4].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_I;
-                            base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_I;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I1, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6], "", array[5]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7], "", array[5]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R1, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                            this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_I;
+                            this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_IMD_LimitRI_I;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I1, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6], "", array[5]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_I2, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7], "", array[5]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R1, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_IMD_R2, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
                         }
                         break;
                     case "15":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_ISFL_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_ISFL_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_ISFL_Isc1, array[5], Messages.MetrelEurotestXA_Measurement_Unit_A, array[5], array[4], ""));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_ISFL_Isc2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6], array[4], ""));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_ISFL_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_ISFL_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_ISFL_Isc1, array[5], Messages.MetrelEurotestXA_Measurement_Unit_A, array[5], array[4], ""));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_ISFL_Isc2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6], array[4], ""));
                         break;
                     // Visual checks only set a name and add no Values. An unknown sub-mode leaves
                     // even the name unset.
                     case "16":
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Visual_General;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Visual_General;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Visual_General;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Visual_General;
                         }
                         else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Visual_Consumers_Mains;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Consumers_Mains;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Visual_Consumers_Mains;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Consumers_Mains;
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Visual_Switchboards;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Switchboards;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Visual_Switchboards;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Switchboards;
                         }
                         else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Visual_Wiring_Systems;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Wiring_Systems;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Visual_Wiring_Systems;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Wiring_Systems;
                         }
                         else if (array[2].Equals("4", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Visual_Electrical_Equip;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Electrical_Equip;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Visual_Electrical_Equip;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Electrical_Equip;
                         }
                         else if (array[2].Equals("5", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Visual_Earthing;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Earthing;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Visual_Earthing;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Visual_Earthing;
                         }
                         break;
                     // Earth continuity sub-modes replace the generic name. Only sub-mode 3 then
                     // adds a test-current suffix, chosen by [4].
                     case "17":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Descr;
+                        this.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Descr;
                         if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_MainEarthing;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_MainEarthing;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_MainEarthing;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_MainEarthing;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
                         }
                         else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_PEConductor;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_PEConductor;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_PEConductor;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_PEConductor;
                             // Sub-mode 1 (PE conductor) has no shared field alongside its values.
                             // [4] is the fuse type, converted by GetFuseTypeInd, and the raw code
                             // is kept.
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_FuseTypeInd, GetFuseTypeInd(array[4]), array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Conductor, array[5], Messages.MetrelEurotestXA_Measurement_Unit_mm2, array[5]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rating, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Re_lim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_FuseTypeInd, GetFuseTypeInd(array[4]), array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Conductor, array[5], Messages.MetrelEurotestXA_Measurement_Unit_mm2, array[5]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rating, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Re_lim, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
                         }
                         else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_EquipotentialBonding;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_EquipotentialBonding;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_EquipotentialBonding;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_EquipotentialBonding;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[4]));
                         }
                         else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_General;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_General;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_General;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_EARTH_CONT_General;
                             // In the general sub-mode every slot moves up by one compared with
                             // sub-modes 0 and 2. [4] is the test current, [5] goes alongside each
                             // value, and the readings start at [6].
                             if (array[4].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_7mA;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_7mA;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_7mA;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_7mA;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
                             }
                             else if (array[4].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_200mA;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_200mA;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_200mA;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_EARTH_CONT_200mA;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_EARTH_CONT_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
                             }
                         }
                         break;
@@ -629,84 +626,84 @@ namespace Selvivo.Instruments
                     // and HeatingElements sub-modes use [4] as the shared field and start at [5].
                     case "18":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_InsulationResistance_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_InsulationResistance_Descr;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_InsulationResistance_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_InsulationResistance_Descr;
                             if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_GENERAL;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_GENERAL;
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_GENERAL;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_GENERAL;
                                 if (array[4].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[6]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LN, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LN, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
                                 }
                                 else if (array[4].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
                                 }
                                 else if (array[4].Equals("2", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_NPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_NPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
                                 }
                                 else if (array[4].Equals("3", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_ALL;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_ALL;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[6]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LN, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[11], Messages.MetrelEurotestXA_Measurement_Unit_V, array[11]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[12], Messages.MetrelEurotestXA_Measurement_Unit_V, array[12]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_ALL;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_ALL;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LN, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[11], Messages.MetrelEurotestXA_Measurement_Unit_V, array[11]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[12], Messages.MetrelEurotestXA_Measurement_Unit_V, array[12]));
                                 }
                                 else if (array[4].Equals("4", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE_NPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LPE_NPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
                                 }
                                 else if (array[4].Equals("5", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN_LPE;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[6]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[6], ""));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LN, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_LN_LPE;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Uiso, array[5], Messages.MetrelEurotestXA_Measurement_Unit_V, array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LN, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, "MOhm", array[7], array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[6], ""));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LN, array[9], Messages.MetrelEurotestXA_Measurement_Unit_V, array[9]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[10], Messages.MetrelEurotestXA_Measurement_Unit_V, array[10]));
                                 }
                             }
                             else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_Installation;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_Installation;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[4], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_V, array[6]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_Installation;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_Installation;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[4], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_V, array[6]));
                             }
                             else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_HeatingElements;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_HeatingElements;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, isGood: false, array[4], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_V, array[6]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, isGood: false, array[4], ""));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_HeatingElements;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_InsulationResistance_HeatingElements;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_LPE, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_L1PE, useastestcode: false, array[4], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_LPE, array[6], Messages.MetrelEurotestXA_Measurement_Unit_V, array[6]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_R_NPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], default(MeasurementSheet_MeasurementValues?), MeasurementSheetLine_MeasurementValues.Group_Isolation_NPE, useastestcode: false, array[4], ""));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_InsulationResistance_Um_NPE, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8]));
                             }
                             break;
                         }
@@ -715,64 +712,64 @@ namespace Selvivo.Instruments
                     // suffix.
                     case "19":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Polarity_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Polarity_Descr;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Polarity_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Polarity_Descr;
                             if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_ConsumerMains;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_ConsumerMains;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_ConsumerMains;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_ConsumerMains;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                             }
                             else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                             }
                             else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SinglePoleSwitch;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SinglePoleSwitch;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SinglePoleSwitch;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SinglePoleSwitch;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                             }
                             else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SocketOutlet;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SocketOutlet;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SocketOutlet;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_SocketOutlet;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                                 if (array[5].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LN;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LN;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LN;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LN;
                                 }
                                 else if (array[5].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_LPE;
                                 }
                                 else if (array[5].Equals("2", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_NPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_NPE;
                                 }
                             }
                             else if (array[2].Equals("4", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_MEN;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_MEN;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_U, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_MEN;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_MEN;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_U, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
                             }
                             else if (array[2].Equals("5", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_ProtectiveEarth;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_ProtectiveEarth;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_U, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_ProtectiveEarth;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_ProtectiveEarth;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_U, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
                             }
                             else if (array[2].Equals("6", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_SinglePoleSwithSupply;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_SinglePoleSwithSupply;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_U, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_SinglePoleSwithSupply;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Polarity_Submains_SinglePoleSwithSupply;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity_U, array[4], Messages.MetrelEurotestXA_Measurement_Unit_V, array[4]));
                             }
                             break;
                         }
@@ -781,76 +778,76 @@ namespace Selvivo.Instruments
                     // pair.
                     case "20":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Descr;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Descr;
                             if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LightingPoints;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LightingPoints;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LightingPoints;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LightingPoints;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                                 if (array[5].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
                                 }
                                 else if (array[5].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
                                 }
                                 else if (array[5].Equals("2", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
                                 }
                             }
                             else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_SocketOutlets;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_SocketOutlets;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_SocketOutlets;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_SocketOutlets;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                                 if (array[5].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
                                 }
                                 else if (array[5].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
                                 }
                                 else if (array[5].Equals("2", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
                                 }
                             }
                             else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Equipment;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Equipment;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Equipment;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Equipment;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                                 if (array[5].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LN;
                                 }
                                 else if (array[5].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_LPE;
                                 }
                                 else if (array[5].Equals("2", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_NPE;
                                 }
                             }
                             else if (array[2].Equals("3", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Conductors;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Conductors;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Conductors;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_Conductors;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_CORRECT_CONN_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                             }
                             break;
                         }
@@ -859,156 +856,156 @@ namespace Selvivo.Instruments
                     // slots after it do not line up between the two modes.
                     case "21":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Descr;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Descr;
                             if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_NoSupply;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_NoSupply;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_VoltSystem, GetVoltSystem(array[4]), array[4]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FuseTypeInd, GetFuseTypeInd(array[5]), array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_ConductL, array[6], Messages.MetrelEurotestXA_Measurement_Unit_mm2, array[6]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_ConductPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_mm2, array[7]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Rating, array[8], Messages.MetrelEurotestXA_Measurement_Unit_A, array[8]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Rphe_lim, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_R, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_NoSupply;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_NoSupply;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_VoltSystem, GetVoltSystem(array[4]), array[4]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FuseTypeInd, GetFuseTypeInd(array[5]), array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_ConductL, array[6], Messages.MetrelEurotestXA_Measurement_Unit_mm2, array[6]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_ConductPE, array[7], Messages.MetrelEurotestXA_Measurement_Unit_mm2, array[7]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Rating, array[8], Messages.MetrelEurotestXA_Measurement_Unit_A, array[8]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Rphe_lim, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_R, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
                             }
                             else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_MainsOn;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_MainsOn;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_VoltSystem, GetVoltSystem(array[4]), array[4]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_MainsOn;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_MainsOn;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_VoltSystem, GetVoltSystem(array[4]), array[4]));
                                 if (array[5].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FUSE;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FUSE;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FUSE;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FUSE;
                                 }
                                 else if (array[5].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_RCD;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_RCD;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_RCD;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_RCD;
                                 }
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FuseTypeInd, GetFuseTypeInd(array[6]), array[6]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Rating, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_t, array[8], Messages.MetrelEurotestXA_Measurement_Unit_s, array[8]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Zphe_lim, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Z, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Z2, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_FuseTypeInd, GetFuseTypeInd(array[6]), array[6]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Rating, array[7], Messages.MetrelEurotestXA_Measurement_Unit_A, array[7]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_t, array[8], Messages.MetrelEurotestXA_Measurement_Unit_s, array[8]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Zphe_lim, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Z, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_FAULT_LOOP_Z2, array[11], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[11]));
                             }
                             break;
                         }
                     // Kinds 22–24 use fixed English text, not Messages resources, so these names
                     // do not change with the interface language.
                     case "22":
-                        base.ID = "VISUAL FULL SCHEDULE";
-                        base.Descr = "VISUAL FULL SCHEDULE";
+                        this.ID = "VISUAL FULL SCHEDULE";
+                        this.Descr = "VISUAL FULL SCHEDULE";
                         break;
                     case "23":
-                        base.ID = "VISUAL DOMESTIC SCHEDULE";
-                        base.Descr = "VISUAL DOMESTIC SCHEDULE";
+                        this.ID = "VISUAL DOMESTIC SCHEDULE";
+                        this.Descr = "VISUAL DOMESTIC SCHEDULE";
                         break;
                     case "24":
-                        base.ID = "VISUAL FUNCTIONAL INSPECTION";
-                        base.Descr = "VISUAL FUNCTIONAL INSPECTION";
+                        this.ID = "VISUAL FUNCTIONAL INSPECTION";
+                        this.Descr = "VISUAL FUNCTIONAL INSPECTION";
                         break;
                     // Ring. r1, rN and r2 in [4]–[6] are added for every sub-mode. The auto mode
                     // reads two maxima and two limits in [7]–[10].
                     case "25":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Ring_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Ring_Descr;
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_r1, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_rN, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5]));
-                            base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_r2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6]));
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Ring_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Ring_Descr;
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_r1, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_rN, array[5], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[5]));
+                            this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_r2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6]));
                             if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1RN;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1RN;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1RNMax, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1RN;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1RN;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1RNMax, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
                             }
                             else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1R2;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1R2;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1R2Max, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1R2;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Ring_R1R2;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1R2Max, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
                             }
                             else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Ring_Auto;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Ring_Auto;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1RNMax, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1R2Max, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit1, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Ring_Auto;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Ring_Auto;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1RNMax, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_R1R2Max, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit1, array[9], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[9]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Ring_Limit2, array[10], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[10]));
                             }
                             break;
                         }
                     case "26":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Polarity2_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Polarity2_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity2_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Polarity2_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Polarity2_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Polarity2_R, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                         break;
                     // Continuity2. [4] only selects the Plug/Universal suffix (or 7 mA/200 mA in
                     // the general sub-mode), and [5] goes alongside every resistance. R+ and R−
                     // exist only in the R2 and R1+R2 modes and in the 200 mA general mode.
                     case "27":
                         {
-                            base.ID = Messages.MetrelEurotestXA_Measurement_Continuity2_ID;
-                            base.Descr = Messages.MetrelEurotestXA_Measurement_Continuity2_Descr;
+                            this.ID = Messages.MetrelEurotestXA_Measurement_Continuity2_ID;
+                            this.Descr = Messages.MetrelEurotestXA_Measurement_Continuity2_Descr;
                             if (array[2].Equals("0", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R2;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R2;
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R2;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R2;
                                 if (array[4].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
                                 }
                                 else if (array[4].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
                                 }
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_R2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_R2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
                             }
                             else if (array[2].Equals("1", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R1R2;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R1R2;
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R1R2;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_R1R2;
                                 if (array[4].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Plug;
                                 }
                                 else if (array[4].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_Universal;
                                 }
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_R1R2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_R1R2, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
                             }
                             else if (array[2].Equals("2", StringComparison.OrdinalIgnoreCase))
                             {
-                                base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_General;
-                                base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_General;
-                                base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
+                                this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_General;
+                                this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_General;
+                                this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_R, array[6], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[6], "", array[5]));
                                 if (array[4].Equals("0", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_7mA;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_7mA;
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_7mA;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_7mA;
                                 }
                                 else if (array[4].Equals("1", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    base.ID = base.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_200mA;
-                                    base.Descr = base.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_200mA;
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
-                                    base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
+                                    this.ID = this.ID + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_200mA;
+                                    this.Descr = this.Descr + " " + Messages.MetrelEurotestXA_Measurement_Continuity2_200mA;
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rplus, array[7], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[7], "", array[5]));
+                                    this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Continuity2_Rmin, array[8], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[8], "", array[5]));
                                 }
                             }
                             break;
@@ -1016,16 +1013,16 @@ namespace Selvivo.Instruments
                     // Varistor. [4] and [5] are both passed with the two voltages, while the
                     // current in [6] has neither.
                     case "28":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_Varistor_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_Varistor_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Varistor_It, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Varistor_U, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7], array[4], array[5]));
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Varistor_Uac, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8], array[4], array[5]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_Varistor_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_Varistor_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Varistor_It, array[6], Messages.MetrelEurotestXA_Measurement_Unit_A, array[6]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Varistor_U, array[7], Messages.MetrelEurotestXA_Measurement_Unit_V, array[7], array[4], array[5]));
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_Varistor_Uac, array[8], Messages.MetrelEurotestXA_Measurement_Unit_V, array[8], array[4], array[5]));
                         break;
                     case "29":
-                        base.ID = Messages.MetrelEurotestXA_Measurement_LoopRe_ID;
-                        base.Descr = Messages.MetrelEurotestXA_Measurement_LoopRe_Descr;
-                        base.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_LoopRe_Re_sb, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
+                        this.ID = Messages.MetrelEurotestXA_Measurement_LoopRe_ID;
+                        this.Descr = Messages.MetrelEurotestXA_Measurement_LoopRe_Descr;
+                        this.Values.Add(new MetrelEuroTestXAReadInMeasurementValue(this, Messages.MetrelEurotestXA_Measurement_LoopRe_Re_sb, array[4], Messages.MetrelEurotestXA_Measurement_Unit_Ohm, array[4]));
                         break;
                 }
             }

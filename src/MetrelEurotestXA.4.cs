@@ -1,5 +1,3 @@
-using Ion.IO;
-using Ion.Registry;
 using System;
 using System.Security.Cryptography;
 using System.Windows.Forms;
@@ -246,6 +244,11 @@ namespace Selvivo.Instruments
             /// </summary>
             public MetrelEuroTestXAReadInMeasurementValue(IReadInMeasurement measurement, string descr, string value, string unit, string rawdata, MeasurementSheet_MeasurementValues? useasdistributionvalue, MeasurementSheetLine_MeasurementValues? useasdistributiongroupvalue, bool useastestcode)
                 : this(measurement, descr, value, unit, rawdata, useasdistributionvalue, useasdistributiongroupvalue, useastestcode, "", "")
+            {
+            }
+
+            public MetrelEuroTestXAReadInMeasurementValue(IReadInMeasurement measurement, string descr, string value, string unit, string rawdata, MeasurementSheet_MeasurementValues? useasdistributionvalue)
+                : this(measurement, descr, value, unit, rawdata, useasdistributionvalue, null, false)
             {
             }
 

@@ -154,7 +154,7 @@ namespace Selvivo.Instruments
                                 // than six fields throws and the search fails.
                                 string[] data = responsedata.Split(new string[] { "\0" }, StringSplitOptions.None);
                                 DeviceInfo.DeviceBrand = "METREL";
-                                DeviceType = data[2].ToString();
+                                DeviceInfo.DeviceType = data[2].ToString();
                                 DeviceInfo.DeviceName = data[2].ToString();
                                 DeviceInfo.DeviceSerialNo = data[5].ToString();
 

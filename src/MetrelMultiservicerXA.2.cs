@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Ion.Sdk.Ici;
-using Ion.Sdk.Idi;
 using Selvivo;
 
 namespace Selvivo.Instruments

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Ion.Comm;
-using Ion.Data;
 using Selvivo.Instruments.Resources;
 using System.Security.Principal;
 
@@ -14,7 +12,7 @@ namespace Selvivo.Instruments
     /// attribute.
     /// </summary>
     [Description("Metrel - Multiservicer XA")]
-    public class MetrelMultiservicerXA : MetrelBetaGT
+    public partial class MetrelMultiservicerXA : MetrelBetaGT
     {
         /// <summary>
         /// Rebuilds the whole test catalogue for this model from scratch. The order of each Add

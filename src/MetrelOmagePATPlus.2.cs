@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ion.Sdk.Ddr;
 
 namespace Selvivo.Instruments
 {

@@ -1,21 +1,5 @@
 using System.Collections.Generic;
-using Ion.Sdk.Idi;
-using Ion.Util.Settings;
 using System;
-using Ion.Sdk.Ddr.MeasurementProcess;
-using Ion.Sdk.Ddr.Pat.Active;
-using Ion.Sdk.Ici;
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Ddr.Earth;
-using Ion.Sdk.Ddr.InsulationResistance;
-using Ion.Sdk.Ddr.Pat.Passive;
-using Ion.Sdk.Ddr.PowerFactor;
-using Ion.Sdk.Ddr.RcdSettings;
-using Ion.Sdk.Ddr.RcdTimeAndCurrent;
-using Selvivo.Infrastructure.Models;
-using Selvivo.Infrastructure.Constants;
-using Ion.Sdk.Ddr.Visual;
-using Ion.Sdk.Ici.Results;
 
 
 namespace Selvivo.Instruments

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Idi;
-using Ion.Sdk.Ici;
 using Selvivo.Instruments.Resources;
 
 namespace Selvivo.Instruments
@@ -11,8 +8,7 @@ namespace Selvivo.Instruments
     /// <summary>
     /// Implements <see cref="IEquipment" /> functionality for the Metrel - OmegaPAT-Plus instrument.
     /// </summary>
-    [Description("Metrel - OmegaPAT-Plus")]
-    public class MetrelOmagePATPlus : MetrelSigmaGT
+    public partial class MetrelOmagePATPlus : MetrelSigmaGT
     {
         /// <summary>
         /// Creates a new list for the functions supported by <see cref="MetrelOmagePATPlus" /> equipment.

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO.Ports;
 using System.Windows.Forms;
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Idi;
 using System.Diagnostics;
 
 namespace Selvivo.Instruments
 {
     [Description("Metrel - OmegaPAT-Plus")]
-    public class MetrelOmagePATPlus : MetrelSigmaGT
+    public partial class MetrelOmagePATPlus : MetrelSigmaGT
     {
         internal InstrumentMetrelOmegaPATPlusProtocol protocol;
         public MetrelOmagePATPlus()

@@ -2,13 +2,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Ici;
 using Selvivo.Instruments.Resources;
 
-using Ion.Sdk.Idi;
 
-using Selvivo.InstrumentControlLibrary.Core;
 
 namespace Selvivo.Instruments
 {
@@ -18,7 +14,7 @@ namespace Selvivo.Instruments
     /// functions.
     /// </summary>
     [Description("Metrel - SigmaGT")]
-    public class MetrelSigmaGT : MetrelBetaGT
+    public partial class MetrelSigmaGT : MetrelBetaGT
     {
         /// <summary>
         /// [2.0.1978.25009] Original (insulation test: without AS/NZS5762)

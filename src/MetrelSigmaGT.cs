@@ -5,8 +5,7 @@ using System.ComponentModel;
 
 namespace Selvivo.Instruments
 {
-    [Description("Metrel - SigmaGT")]
-    public class MetrelSigmaGT : MetrelBetaGT
+    public partial class MetrelSigmaGT : MetrelBetaGT
     {
         internal InstrumentMetrelSigmaGTProtocol protocol;
 

@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Selvivo.Core;
 
 
 namespace Selvivo.Instruments

@@ -1,4 +1,3 @@
-using Selvivo.Core;
 using System.IO.Ports;
 
 namespace Selvivo.Instruments
@@ -67,7 +66,7 @@ namespace Selvivo.Instruments
         {
             // Cleared first so that calling this again does not add the six fields twice.
             meas.MeasurementDeviceTypeFieldValues.Clear();
-            InstrumentNieafPATProtocol protocol = new InstrumentNieafEazyPatProtocol();
+            InstrumentNieafPAT3140SProtocol protocol = new InstrumentNieafEazyPatProtocol();
             protocol.GetMeasurementDeviceTypeFieldValues(ref meas);
             return true;
         }

@@ -5,7 +5,6 @@ using System.Text;
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Selvivo.Core;
 using System.Threading;
 
 namespace Selvivo.Instruments

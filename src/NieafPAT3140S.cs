@@ -1,5 +1,3 @@
-using Ion.Data;
-using Ion.Communication;
 using System.Runtime.InteropServices;
 
 namespace Selvivo.Instruments

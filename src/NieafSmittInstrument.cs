@@ -1,4 +1,3 @@
-using Ion.Sdk.Ddr;
 using Selvivo.Instruments.Resources;
 using System;
 using System.Collections.Generic;

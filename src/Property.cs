@@ -1,4 +1,3 @@
-using Ion.IO.Extensions;
 
 namespace Selvivo.Instruments
 {

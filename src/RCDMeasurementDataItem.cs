@@ -1,9 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Selvivo.Core;
-using Ion.Sdk.Ddr;
-using Ion.Sdk.Idi;
-using Ion.Sdk.Ici;
 
 namespace Selvivo.Instruments
 {

@@ -1,4 +1,3 @@
-using Selvivo.Core;
 using System;
 using System.Collections.Generic;
 using System.Xml;

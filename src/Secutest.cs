@@ -1,5 +1,3 @@
-using Ion.Data;
-using Ion.Communication;
 
 namespace Selvivo.Instruments
 {

@@ -2,10 +2,60 @@ namespace Selvivo.Instruments
 {
     #region Metrel Beta Graphite Multiservicer XA
 
-    [System.ComponentModel.Description("Metrel - Multiservicer XA")]
-    public class MetrelMultiservicerXA : MetrelBetaGT
+    public partial class MetrelMultiservicerXA : MetrelBetaGT
     {
         internal InstrumentMetrelMultiservicerXAProtocol protocol;
+
+        /// <summary>
+        /// Character codes the tester writes at index 1 of an "R" field of a record (see
+        /// InstrumentMetrelMultiservicerXAProtocol). The first thirteen follow the stored ids:
+        /// code n is stored as 800 + n (RESULT_SHORT_CIRCUIT_CURRENT, 8, as 896); the rest follow on
+        /// in the order ProcessHeaderLines lists them.
+        /// </summary>
+        public enum MetrelMultiservicerXAMeasurementResult
+        {
+            RESULT_RLO_OHM = 2,
+            RESULT_RISO_ISOLATION,
+            RESULT_LOOP_OHM,
+            RESULT_ZS_OHM_L_N,
+            RESULT_ZS_OHM_L_L,
+            RESULT_RS_OHM_L_N,
+            RESULT_SHORT_CIRCUIT_CURRENT,
+            RESULT_FAULTLOOP_IMPEDANCE,
+            RESULT_PROSPECTIVE_EARTH_FAULT_CURRENT,
+            RESULT_NOMINAL_VOLTAGE,
+            RESULT_MEASURED_VOLTAGE,
+            RESULT_FREQUENCY,
+            RESULT_TEMPERATURE_COEF,
+            RESULT_TEMPERATURE,
+            RESULT_LPLUS_STRAY_RESISTANCE,
+            RESULT_MIN_NEUTR_TO_EARTH,
+            RESULT_MAX_NEUTR_TO_EARTH,
+            RESULT_COMP_VOLTAGE_L1_N,
+            RESULT_COMP_VOLTAGE_L2_N,
+            RESULT_COMP_VOLTAGE_L3_N,
+            RESULT_COMP_VOLTAGE_L4_N,
+            RESULT_ZL_ZN_OHM,
+            RESULT_ZL_ZN_K_OHM,
+            RESULT_EL_ZN_OHM,
+            RESULT_RS_OHM,
+            RESULT_IF_MA,
+            RESULT_RISO_MA,
+            RESULT_TRIPPING_DELAY_MS,
+            RESULT_TRIPPING_CURRENT_MA,
+            RESULT_SHORT_CIRCUIT_CURRENT_COMBINATION,
+            RESULT_ZPHP_OHM,
+            RESULT_SUBCIRCUIT_POWER_W,
+            RESULT_SUBCIRCUIT_CURRENT_A
+        }
+
+        /// <summary>
+        /// Character codes at index 1 of an "F" field of a record.
+        /// </summary>
+        public enum MetrelMultiservicerXAMeasurementFlags
+        {
+            FLAG_LIMIT_PASSED = 1
+        }
 
         public MetrelMultiservicerXA()
         {
