@@ -9,7 +9,7 @@ namespace Selvivo.Instruments
     /// Serial port whose BaseStream finalizer is suppressed while open and re-registered on
     /// dispose, so a device disconnect cannot crash the finalizer thread. On Mono, which has no
     /// ReceivedBytesThreshold and never raises DataReceived, it keeps the threshold itself and
-    /// raises DataReceived from a pool thread while the port is open.
+    /// raises DataReceived from a pool thread while the port is open; ReadExisting returns at once.
     /// </summary>
     public class PelsalioPort : SerialPort
     {
@@ -60,6 +60,12 @@ namespace Selvivo.Instruments
                 }
                 threshold = value;
             }
+        }
+
+        // Mono's ReadExisting waits for data when there is none; .NET returns "".
+        public new string ReadExisting()
+        {
+            return onMono && BytesToRead == 0 ? "" : base.ReadExisting();
         }
 
         // Mono only: one timer per Open, re-armed after each run, so the handler never runs twice at once.
