@@ -141,7 +141,7 @@ namespace Selvivo.Instruments
                                         // separator.
                                         value = value.Replace(".", "0" + StringParser.NumberDecimalSeparator);
                                     }
-                                    var = meas.getValue(239);
+                                    var = meas.getValue(329);
                                     if (var == null)
                                     {
                                         if (meas.Values.Length == PC)

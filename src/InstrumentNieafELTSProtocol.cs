@@ -26,9 +26,9 @@ namespace Selvivo.Instruments
                                      "Z(L-L)", 
                                      "PSC(L-N)", 
                                      "PSC(L-L)",
-                                     "Z(L-PE);P", 
+                                     "Z(L-PE) P", 
                                      "Z(L-PE);N", 
-                                     "PSC(L-PE);P", 
+                                     "PSC(L-PE) P", 
                                      "PSC(L-PE);N", 
                                      "RLOOP(N-PE)" };
 
