@@ -126,6 +126,9 @@ namespace Selvivo.Instruments
 				}
 			}
 
+			// Field 6 (code 821) holds the test code, in the 41-character SigmaGT layout (type 0).
+			index = CreateMeasurementValuesForTestCode(ref meas, index, fields[6], 0);
+
 			// index has already moved past the last value written, so this stores the count minus
 			// one. Readers of ValueCount depend on that offset.
 			meas.ValueCount = index - 1;

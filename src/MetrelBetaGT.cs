@@ -656,14 +656,14 @@ namespace Selvivo.Instruments
                                 String[] tempstring = _answer.Split(new string[] { "\0" }, StringSplitOptions.None);
                                 DeviceInfo.DevicePortNo = PortName;
                                 DeviceInfo.DeviceBrand = "METREL";
-                                DeviceType = tempstring[2].ToString();
+                                DeviceInfo.DeviceType = tempstring[2].ToString();
                                 DeviceInfo.DeviceName = tempstring[2].ToString();
                                 DeviceInfo.DeviceSerialNo = tempstring[5].ToString();
                                 // The type must start with requesteddevicetype, so any device
                                 // reporting a type beginning with BetaGT is accepted.
-                                if (DeviceType.Trim().Equals("") || ! DeviceType.Trim().Substring(0, requesteddevicetype.Length).Equals(requesteddevicetype))
+                                if (DeviceInfo.DeviceType.Trim().Equals("") || ! DeviceInfo.DeviceType.Trim().Substring(0, requesteddevicetype.Length).Equals(requesteddevicetype))
                                 {
-                                    throw new Exception(string.Format(Resources.Messages.WrongDeviceTypeConnected, requesteddevicetype, DeviceType));
+                                    throw new Exception(string.Format(Resources.Messages.WrongDeviceTypeConnected, requesteddevicetype, DeviceInfo.DeviceType));
                                 }
                                 rc = true;
                                 // Detection sends MEX to leave communication mode; initialisation

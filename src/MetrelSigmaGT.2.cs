@@ -1323,8 +1323,6 @@ namespace Selvivo.Instruments
 					TmTemp2 = _testfunctions.Find(delegate (ITestFunction itf) { return itf.ID.Equals("RC", StringComparison.OrdinalIgnoreCase); }).TestModes.Find(delegate (ITestMode itm) { return itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase); });
 				}
 				temp_itm = TmTemp2;
-				// Slot 31 also receives the TN time below, so when RC is disabled, this "0" is
-				// overwritten if the fallback mode is SI.
 				testCodeByteArray[31] = "0"; // Contuinity Check Parameter OFF
 			}
 			else if (temp_itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase))
@@ -1339,7 +1337,7 @@ namespace Selvivo.Instruments
 
 
 			// For a disabled RC, the fallback mode is usually SI, so this branch runs and fills
-			// slots 28–31 from SI's values.
+			// slots 28–30 and 32 from SI's values.
 			if (temp_itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase))
 			{
 				ITestModeFunction temp_itmf = temp_itm.TestModeFunctions.Find(delegate (ITestModeFunction itmf) { return itmf.ID.Equals("PH", StringComparison.OrdinalIgnoreCase); });
@@ -1400,10 +1398,10 @@ namespace Selvivo.Instruments
 				switch (value)
 				{
 					case "0":
-						testCodeByteArray[31] = "0";  //  250 ms
+						testCodeByteArray[32] = "0";  //  250 ms
 						break;
 					case "1":
-						testCodeByteArray[31] = "1";  //  500 ms
+						testCodeByteArray[32] = "1";  //  500 ms
 						break;
 					default:
 						break;
@@ -1476,10 +1474,10 @@ namespace Selvivo.Instruments
 				switch (value)
 				{
 					case "0":
-						testCodeByteArray[31] = "0";  //  250 ms
+						testCodeByteArray[32] = "0";  //  250 ms
 						break;
 					case "1":
-						testCodeByteArray[31] = "1";  //  500 ms
+						testCodeByteArray[32] = "1";  //  500 ms
 						break;
 					default:
 						break;
@@ -1567,9 +1565,7 @@ namespace Selvivo.Instruments
 		}
 
 		/// <summary>
-		/// The reverse of GetTestCode for the 41-character code (see MetrelBetaGT). Position 31 is
-		/// read as the "TN" value, the last thing GetTestCode writes there, so the mode of "RC" is
-		/// left as it is.
+		/// The reverse of GetTestCode for the 41-character code (see MetrelBetaGT).
 		/// </summary>
 		public override void SetValuesForTestCode(string testcode)
 		{
@@ -1619,7 +1615,7 @@ namespace Selvivo.Instruments
 			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[26]));
 			SetTestModeFunctionValueForTestCode(TM, "LI", "0123456789AB".IndexOf(testcode[25]));
 
-			TM = SetTestModeForTestCode("RC", -1);
+			TM = SetTestModeForTestCode("RC", testcode[31] - '0', "DI", "SI", "AU");
 			SetTestModeFunctionValueForTestCode(TM, "IN", "012".IndexOf(testcode[28]));
 			if (TM.ID.Equals("AU", StringComparison.OrdinalIgnoreCase))
 			{
@@ -1627,7 +1623,7 @@ namespace Selvivo.Instruments
 			}
 			SetTestModeFunctionValueForTestCode(TM, "MU", "012".IndexOf(testcode[29]));
 			SetTestModeFunctionValueForTestCode(TM, "PH", "012".IndexOf(testcode[30]));
-			SetTestModeFunctionValueForTestCode(TM, "TN", "01".IndexOf(testcode[31]));
+			SetTestModeFunctionValueForTestCode(TM, "TN", "01".IndexOf(testcode[32]));
 
 			TM = SetTestModeForTestCode("FU", testcode[40] - '0', "DI", "SI");
 			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[39]));

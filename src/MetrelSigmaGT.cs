@@ -65,6 +65,11 @@ namespace Selvivo.Instruments
             }
 
             MeasurementCount = count;
+            // ProcessingComplete tells listeners the records are parsed, as in MetrelBetaGT.
+            _eventArgs.DownloadSuccessFull = true;
+            _eventArgs.Length = count;
+            _eventArgs.MeasurementCount = count;
+            onProcessingComplete(_eventArgs);
 
             return true;
         }
