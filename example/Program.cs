@@ -11,6 +11,7 @@
 //   Example.exe DRIVER code [CODE]                      ITestFunctions (SetValuesForTestCode first)
 //   Example.exe DRIVER file FILE                        IDownloadFile
 //   Example.exe DRIVER topath DIR PORT                  IDownloadToPath
+//   Example.exe eul FILE                                EUL.GetMeasurements (the host calls EUL itself)
 // TYPE is E_Install, FM_Device (the default) or MB; FIELDSPECS defaults to "". Files are read in
 // the driver's TextEncoding. Upload FILE: a download starting with '<' is parsed by the driver
 // first and its MeasuredDataItems are uploaded; otherwise each line is one result, its fields
@@ -38,6 +39,16 @@ static class Program
             foreach (Instrument d in drivers)
                 Console.WriteLine(d.GetType().Name + ": " + string.Join(", ", d.GetType().GetInterfaces().Select(i => i.Name)));
             return 0;
+        }
+        if (args.Length == 2 && args[0] == "eul")
+        {
+            string message;
+            List<EULMeasurement> read = new EUL().GetMeasurements(args[1], out message);
+            Console.WriteLine("Message: " + message);
+            foreach (EULMeasurement m in read ?? new List<EULMeasurement>())
+                Console.WriteLine("EULMeasurement: Object=" + m.Object + ", Location=" + m.Location + ", Date=" + m.Date + ", Result=" + m.Result + Environment.NewLine + m.Measurement);
+            Console.WriteLine(read != null ? "OK" : "FAILED");
+            return read != null ? 0 : 1;
         }
         Instrument driver = args.Length > 1 ? drivers.Find(d => d.GetType().Name == args[0]) : null;
         if (driver == null)
@@ -193,6 +204,8 @@ static class Program
             Console.WriteLine("  Object: " + Fields(m.Object));
             foreach (MeasurementDeviceTypeFieldValue f in m.MeasurementDeviceTypeFieldValues ?? new List<MeasurementDeviceTypeFieldValue>())
                 Console.WriteLine("  Field " + f.ID + " = " + f.Value);
+            foreach (MeasurementImage i in m.MeasurementImages ?? new List<MeasurementImage>())
+                Console.WriteLine("  Image " + i.ImagePath + (i.IsObjectImage ? " (object image)" : ""));
             foreach (MeasurementValue v in m.Values.TakeWhile(v => v != null))
                 Console.WriteLine("  " + (v.Code.HasValue ? v.Code.ToString() : v.Question) + " = " + v.Value + (v.IsUnitFilled ? " " + v.Unit : "")
                     + (v.LowerLimitValue.HasValue || v.UpperLimitValue.HasValue ? " limits " + v.LowerLimitValue + ".." + v.UpperLimitValue : "") + (v.IsGroupFilled ? " group " + v.Group : ""));

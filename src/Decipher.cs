@@ -22,10 +22,11 @@ namespace Selvivo.Instruments {
         public static void ExtractFiles(string garfilepath, string temporaryfilepath) {
             byte[] garfilearray = File.ReadAllBytes(garfilepath);
             for (int i = 0; i < GarFileData.Count; i++) {
-                var filepath = Path.Combine(temporaryfilepath, Path.Combine(GarFileData[i].DirPath, GarFileData[i].FileName).Replace("/", "_"));
+                var filepath = Path.Combine(temporaryfilepath, Path.Combine(GarFileData[i].DirPath, GarFileData[i].FileName));
                 if (!IsInsideFolder(temporaryfilepath, filepath)) {
                     continue;
                 }
+                Directory.CreateDirectory(Path.GetDirectoryName(filepath));
                 try {
                     File.Delete(filepath);
                 }

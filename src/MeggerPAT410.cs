@@ -1264,7 +1264,7 @@ namespace Selvivo.Instruments
                 #endregion
             }
             // The count and the array both come from the rows that parsed successfully.
-            MeasurementCount = measurements.Count;
+            MeasurementCount = measurementcount = measurements.Count;
             meas = new Measurement[measurements.Count];
             meas = measurements.ToArray();
             #endregion
