@@ -78,7 +78,7 @@ namespace Selvivo.Instruments
                     LastReceipTime = DateTime.Now.Ticks;
                     tmpdata = port.ReadExisting();
                     // A leading NUL is stripped so the prefix checks with StartsWith still match.
-                    if (tmpdata.StartsWith("\0"))
+                    if (tmpdata.StartsWith("\0", StringComparison.Ordinal))
                     {
                         tmpdata = tmpdata.Substring(1);
                     }
