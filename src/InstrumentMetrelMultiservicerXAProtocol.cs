@@ -2547,12 +2547,10 @@ namespace Selvivo.Instruments
 
             //MI3092
 
-            if (testcode.Trim().Length > 36)
+            if (testcode.Trim().Length > 57)
             {
-                // Extended positions. This block reads up to index 57 whenever the trimmed code is
-                // longer than 36 characters, so such a code must carry at least 58 characters or
-                // the lookup throws. Several ids here (879, 880, 881, 902, 903, 904, 905) were
-                // already set above, so one record can hold two entries under the same id.
+                // Extended positions 36 to 57. Several ids here (879, 880, 881, 902, 903, 904,
+                // 905) were already set above, so one record can hold two entries under the same id.
                 switch (testcodeindex[36].ToString())
                 {
                     case "0":

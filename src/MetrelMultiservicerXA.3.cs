@@ -141,9 +141,7 @@ namespace Selvivo.Instruments
 
             // trajanje merenja
             vlcodes = new List<ITestModeFunctionValue>();
-            // This duration list differs from the one under IP only in its first flag: here 5 s is
-            // passed false.
-            vlcodes.Add(new TestModeFunctionValue("0", "5 s", false));
+            vlcodes.Add(new TestModeFunctionValue("0", "5 s", true));
             vlcodes.Add(new TestModeFunctionValue("1", "10 s", false));
             vlcodes.Add(new TestModeFunctionValue("2", "30 s", false));
             vlcodes.Add(new TestModeFunctionValue("3", "60 s", false));

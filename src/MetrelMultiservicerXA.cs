@@ -687,7 +687,7 @@ namespace Selvivo.Instruments
             {
                 arr[31] = "2";
             }
-            // Only "SI" and "AU" fill the detail positions 28 to 31. Any other mode leaves them
+            // Only "SI" and "AU" fill the detail positions 28 to 30. Any other mode leaves them
             // unset, and they become "0".
             if (s2.ID.Equals("SI",StringComparison.OrdinalIgnoreCase))
             {
@@ -714,14 +714,6 @@ namespace Selvivo.Instruments
                     case "1": arr[28] = "1"; break;
                     case "2": arr[28] = "2"; break;
                 }
-                // TN is written to position 31 after the mode code. For TN values "0" or "1",
-                // position 31 ends up holding the TN value instead of the mode code.
-                a2 = s2.TestModeFunctions.Find(delegate(ITestModeFunction itmf) { return itmf.ID.Equals("TN", StringComparison.OrdinalIgnoreCase); }).GetActiveITestModeFunctionValues()[0].ID;
-                switch (a2)
-                {
-                    case "0": arr[31] = "0"; break;
-                    case "1": arr[31] = "1"; break;
-                }
             }
             else if (s2.ID.Equals("AU", StringComparison.OrdinalIgnoreCase))
             {
@@ -732,7 +724,7 @@ namespace Selvivo.Instruments
                     case "1": arr[28] = "1"; break;
                     case "2": arr[28] = "2"; break;
                 }
-                // In auto mode only the IN setting is read from the auto mode. MU, PH and TN are
+                // In auto mode only the IN setting is read from the auto mode. MU and PH are
                 // then read from the single mode, so s2 is switched to it here. Later code
                 // reassigns s2 before using it again.
                 s2 = _testfunctions.Find(delegate(ITestFunction itf) { return itf.ID.Equals("RC", StringComparison.OrdinalIgnoreCase); }).TestModes.Find(delegate(ITestMode itm) { return itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase); });
@@ -749,14 +741,6 @@ namespace Selvivo.Instruments
                     case "0": arr[30] = "0"; break;
                     case "1": arr[30] = "1"; break;
                     case "2": arr[30] = "2"; break;
-                }
-                // As in the single branch, this overwrites the mode code in position 31 when TN is
-                // "0" or "1".
-                a2 = s2.TestModeFunctions.Find(delegate(ITestModeFunction itmf) { return itmf.ID.Equals("TN", StringComparison.OrdinalIgnoreCase); }).GetActiveITestModeFunctionValues()[0].ID;
-                switch (a2)
-                {
-                    case "0": arr[31] = "0"; break;
-                    case "1": arr[31] = "1"; break;
                 }
             }
             // This block for "FU" writes its state to position 40 and its time to position 39.
@@ -810,8 +794,7 @@ namespace Selvivo.Instruments
 
         /// <summary>
         /// The reverse of GetTestCode, which writes the same 41-character layout as MetrelSigmaGT.
-        /// This catalogue has no "TN" for "RC", so position 31, where GetTestCode writes "TN" over
-        /// the mode of "RC", is not read.
+        /// This catalogue has no "TN" for "RC", so position 31 holds the mode of "RC".
         /// </summary>
         public override void SetValuesForTestCode(string testcode)
         {
@@ -861,7 +844,7 @@ namespace Selvivo.Instruments
             SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[26]));
             SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789AB".IndexOf(testcode[25]));
 
-            IM = SetTestModeForTestCode("RC", -1);
+            IM = SetTestModeForTestCode("RC", testcode[31] - '0', "DI", "SI", "AU");
             SetTestModeFunctionValueForTestCode(IM, "IN", "012".IndexOf(testcode[28]));
             if (IM.ID.Equals("AU", StringComparison.OrdinalIgnoreCase))
             {

@@ -100,7 +100,7 @@ namespace Selvivo.Instruments
             }
 
             /* check Polarity_Test */
-            if (_testfunctions.Find(itf => itf.ID.Equals("PT", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("EN", StringComparison.OrdinalIgnoreCase)).TestModeFunctions.Find(itmf => itmf.ID.Equals("TM", StringComparison.OrdinalIgnoreCase)).ID.Equals("0", StringComparison.OrdinalIgnoreCase))
+            if (_testfunctions.Find(itf => itf.ID.Equals("PT", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("EN", StringComparison.OrdinalIgnoreCase)).TestModeFunctions.Find(itmf => itmf.ID.Equals("TM", StringComparison.OrdinalIgnoreCase)).GetActiveITestModeFunctionValues()[0].ID.Equals("0", StringComparison.OrdinalIgnoreCase))
             {
                 TestCodeArray[24] = "0";
             }
@@ -1317,18 +1317,15 @@ namespace Selvivo.Instruments
 
                 /* check RC SI Tolerance */
                 ActiveItemID = ActiveTestMode.TestModeFunctions.Find(itmf => itmf.ID.Equals("TN", StringComparison.OrdinalIgnoreCase)).GetActiveITestModeFunctionValues()[0].ID;
-                // The tolerance writes into position 31 as well, overwriting the state digit set
-                // above. The final position 31 therefore holds the tolerance whenever "TN" has a
-                // value of 0 or 1.
                 if (ActiveItemID != null)
                 {
                     switch (ActiveItemID)
                     {
                         case "0":
-                            TestCodeArray[31] = "0";
+                            TestCodeArray[32] = "0";
                             break;
                         case "1":
-                            TestCodeArray[31] = "1";
+                            TestCodeArray[32] = "1";
                             break;
                     }
                 }
@@ -1397,10 +1394,10 @@ namespace Selvivo.Instruments
                     switch (ActiveItemID)
                     {
                         case "0":
-                            TestCodeArray[31] = "0";
+                            TestCodeArray[32] = "0";
                             break;
                         case "1":
-                            TestCodeArray[31] = "1";
+                            TestCodeArray[32] = "1";
                             break;
                     }
                 }

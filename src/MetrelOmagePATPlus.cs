@@ -71,6 +71,10 @@ namespace Selvivo.Instruments
          
             MeasurementCount = count;
    
+            _eventArgs.DownloadSuccessFull = true;
+            _eventArgs.Length = count;
+            _eventArgs.MeasurementCount = count;
+            onProcessingComplete(_eventArgs);
             return true;
         }
         public override List<ITestFunction> GetTestFunctions()

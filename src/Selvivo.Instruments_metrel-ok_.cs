@@ -133,6 +133,10 @@ namespace Selvivo.Instruments
             }
 
             MeasurementCount = measurementcnt;
+            _eventArgs.DownloadSuccessFull = true;
+            _eventArgs.Length = measurementcnt;
+            _eventArgs.MeasurementCount = measurementcnt;
+            onProcessingComplete(_eventArgs);
             // The result is true even when nothing was parsed or records were rejected.
             return true;
         }
