@@ -1585,6 +1585,7 @@ namespace Selvivo.Instruments
                 _descr = descr;
                 _rawdata = rawdata;
                 _id = id;
+                Value = rawdata;
             }
 
             /// <summary>
