@@ -174,6 +174,7 @@ namespace Selvivo.Instruments
 				DownloadSuccessFull = false;
 				DownloadFinished = true;
 				_eventArgs.StateMessage = "2107";
+				DownloadComplete();
 			}
 		}
 
