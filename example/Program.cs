@@ -131,7 +131,8 @@ static class Program
                     if (driver is IDownloadImages)
                         ((IDownloadImages)driver).TemporaryImageLocation = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
                     Need<IDownloadFile>(driver).DownloadFile(arg);
-                    ok = state != null && state.DownloadSuccessFull;
+                    // Drivers without a ProcessingComplete event are done when the call returns.
+                    ok = state == null ? driver.LastException == null : state.DownloadSuccessFull;
                     break;
                 case "topath":
                     Need<IDownloadToPath>(driver).DownloadToPath(arg, args[3]);

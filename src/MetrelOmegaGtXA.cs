@@ -75,15 +75,13 @@ namespace Selvivo.Instruments
             }
 
             // Opened at 115200 baud, with 10000 timeouts and 3, off the calling thread. IsBusy is
-            // set only after the open succeeds.
+            // set before, so the caller sees the job running as soon as this returns.
+            base.IsBusy = true;
             var instrument = await Task.Run(() => Channel.Serial.Open(port, 115200, 10000, 10000, 3));
 
             using (instrument)
             {
-                base.IsBusy = true;
-
-                // If the instrument is not online, nothing is downloaded and IsBusy is left true,
-                // because the finally below only covers the online branch.
+                // If the instrument is not online, nothing is downloaded.
                 if (await instrument.IsOnline())
                 {
                     try
@@ -117,6 +115,8 @@ namespace Selvivo.Instruments
                         base.IsBusy = false;
                     }
                 }
+                else
+                    base.IsBusy = false;
             }
         }
 
@@ -129,7 +129,7 @@ namespace Selvivo.Instruments
             base.IsBusy = true;
             int measurementcounter = 0;
             this.DeviceInfo.DeviceBrand = "Metrel";
-            this.DeviceInfo.DeviceType = "MI 3360";
+            this.DeviceInfo.DeviceType = base.DeviceType;
 
             try
             {
@@ -149,6 +149,7 @@ namespace Selvivo.Instruments
                         }
                     }
                 }
+                MeasurementCount = measurementcounter;
             }
             finally
             {
