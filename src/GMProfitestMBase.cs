@@ -54,6 +54,7 @@ namespace Selvivo.Instruments
 
 			this.SupportedImportFileExtensions.Add(new SupportedImportFileExtension("Xml files", "xml", System.Text.Encoding.UTF8));
 			this.SupportedImportFileExtensions.Add(new SupportedImportFileExtension("Electric Testing Center files", "etc", Encoding.UTF8));
+			this.MeasuredDataItems = new List<IMeasurementDataItem>();
 		}
 		#endregion // contructor
 
@@ -322,7 +323,7 @@ namespace Selvivo.Instruments
 				return;
 			}
 
-			string xml = "<?xml version =\"1.0\" encoding =\"utf-8\"standalone =\"yes\"?>" + Environment.NewLine + "<PROFITEST_M >" + Environment.NewLine + "<DATABASE>" + Environment.NewLine;
+			string xml = "<?xml version =\"1.0\" encoding =\"utf-8\" standalone =\"yes\"?>" + Environment.NewLine + "<PROFITEST_M >" + Environment.NewLine + "<DATABASE>" + Environment.NewLine;
 			// Only system roots are serialised; each root writes its whole subtree, so adding the
 			// children here as well would duplicate them.
 			List<object> roots = data.FindAll(obj => (obj as IMeasurementDataItem).IsSystemRoot);
@@ -619,8 +620,9 @@ namespace Selvivo.Instruments
 			{
 				if (!SearchDevice(PortName))
 				{
-					// SearchDevice stores its failure in LastException, which is rethrown here.
-					throw LastException;
+					// SearchDevice stores its failure in LastException, which is rethrown here; a port
+					// where nothing answered leaves none, and that is reported as no tester found.
+					throw LastException ?? new Exception(Resources.Messages.S2104);
 				}
 				IsBusy = true;
 				ReceipTimer.Interval = 1000; // Timeout for receiving the response.

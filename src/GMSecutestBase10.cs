@@ -1345,9 +1345,9 @@ namespace Selvivo.Instruments
                                 {
                                     powval = limitprefix10power - prefix10power;
                                 }
-                                else if (limitprefix10power > prefix10power)
+                                else if (limitprefix10power < prefix10power)
                                 {
-                                    powval = prefix10power - limitprefix10power;
+                                    powval = limitprefix10power - prefix10power;
                                 }
 
                                 powvalue = Math.Pow(10, powval);
@@ -1373,9 +1373,9 @@ namespace Selvivo.Instruments
                                 {
                                     powval = limitprefix10power - prefix10power;
                                 }
-                                else if (limitprefix10power > prefix10power)
+                                else if (limitprefix10power < prefix10power)
                                 {
-                                    powval = prefix10power - limitprefix10power;
+                                    powval = limitprefix10power - prefix10power;
                                 }
 
                                 powvalue = Math.Pow(10, powval);
@@ -1418,9 +1418,9 @@ namespace Selvivo.Instruments
                                 {
                                     powval = limitprefix10power - prefix10power;
                                 }
-                                else if (limitprefix10power > prefix10power)
+                                else if (limitprefix10power < prefix10power)
                                 {
-                                    powval = prefix10power - limitprefix10power;
+                                    powval = limitprefix10power - prefix10power;
                                 }
 
                                 powvalue = Math.Pow(10, powval);
@@ -1446,9 +1446,9 @@ namespace Selvivo.Instruments
                                 {
                                     powval = limitprefix10power - prefix10power;
                                 }
-                                else if (limitprefix10power > prefix10power)
+                                else if (limitprefix10power < prefix10power)
                                 {
-                                    powval = prefix10power - limitprefix10power;
+                                    powval = limitprefix10power - prefix10power;
                                 }
 
                                 powvalue = Math.Pow(10, powval);
@@ -1515,7 +1515,7 @@ namespace Selvivo.Instruments
                             // The customer is matched case-insensitively on its id against the
                             // device's customer reference. Any exception in the lookup leaves atr
                             // null, and the customer fields from the initial fill are kept.
-                            atr = customers.Find(x => x.GetNamedItem("id").ToString().Equals(_device.CustomerRef, StringComparison.OrdinalIgnoreCase));
+                            atr = customers.Find(x => x.GetNamedItem("id").Value.Equals(_device.CustomerRef, StringComparison.OrdinalIgnoreCase));
                         }
                         catch { }
                         if (atr != null)

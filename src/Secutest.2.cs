@@ -617,7 +617,7 @@ namespace Selvivo.Instruments
             this.LastException = null;
             if (this.DeviceInfo.DeviceName == null)
             {
-                if (!this.Detect())
+                if (!this.Detect(portname))
                 {
                     this.port.Close();
                     return false;

@@ -27,7 +27,7 @@ namespace Selvivo.Instruments
 
         public static double ParseFloat(string text)
         {
-            return (float)ParseDouble(text);
+            return ParseDouble(text);
         }
 
         public static DateTime ParseDateTime(string text)
