@@ -1378,6 +1378,74 @@ namespace Selvivo.Instruments
         }
 
         /// <summary>
+        /// The reverse of GetTestCode for the 41-character code that MetrelSigmaGT and
+        /// MetrelMultiservicerXA write; position 31 holds the mode of "RC". Returns the "RC" mode
+        /// whose values the code holds, for a catalogue that has more of them.
+        /// </summary>
+        internal ITestMode SetValuesForLongTestCode(string testcode)
+        {
+            int i = "HIJKLMNO".IndexOf(testcode[0]) % 4;
+            if (i >= 0)
+            {
+                SetTestModeForTestCode("VT", i % 2, "DI", "EN");
+                SetTestModeForTestCode("PT", i / 2, "DI", "EN");
+            }
+            SetTestModeFunctionValueForTestCode(_testfunctions.Find(itf => itf.ID.Equals("PT", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("EN", StringComparison.OrdinalIgnoreCase)), "TM", "01".IndexOf(testcode[24]));
+
+            ITestMode IM = SetTestModeForTestCode("EB", testcode[14] - '0', "DI", "SI", "CO");
+            int digit = "012345678".IndexOf(testcode[1]);
+            i = "234BCDFGH".IndexOf(testcode[2]);
+            if (digit >= 0 && i >= 0)
+            {
+                SetTestModeFunctionValueForTestCode(IM, "CU", i / 3);
+                SetTestModeFunctionValueForTestCode(IM, "LI", i % 3 * 9 + digit);
+            }
+            SetTestModeFunctionValueForTestCode(IM, "TT", "12345".IndexOf(testcode[8]));
+
+            IM = SetTestModeForTestCode("IN", testcode[15] - '0', "DI", "SI", "CO");
+            SetVoltageAndLimitForTestCode(IM, "0123456789ABCDEFGHIJKL", 11, testcode[3]);
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[9]));
+
+            IM = SetTestModeForTestCode("IP", testcode[35] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[34]));
+            SetVoltageAndLimitForTestCode(IM, "0123456789ABCDEFGHIJKL", 11, testcode[33]);
+
+            IM = SetTestModeForTestCode("SL", testcode[16] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789ABCDEFG".IndexOf(testcode[4]));
+            SetTestModeFunctionValueForTestCode(IM, "TT", "QRSTUVZXY".IndexOf(testcode[10]));
+
+            IM = SetTestModeForTestCode("SP", testcode[38] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[37]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789ABCDEFG".IndexOf(testcode[36]));
+
+            IM = SetTestModeForTestCode("LE", testcode[18] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[12]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789ABCDEFG".IndexOf(testcode[6]));
+
+            IM = SetTestModeForTestCode("TL", testcode[19] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[13]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "01234567".IndexOf(testcode[7]));
+
+            IM = SetTestModeForTestCode("CC", testcode[27] - '0', "DI", "SI", "CO");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[26]));
+            SetTestModeFunctionValueForTestCode(IM, "LI", "0123456789AB".IndexOf(testcode[25]));
+
+            IM = SetTestModeForTestCode("RC", testcode[31] - '0', "DI", "SI", "AU");
+            SetTestModeFunctionValueForTestCode(IM, "IN", "012".IndexOf(testcode[28]));
+            if (IM.ID.Equals("AU", StringComparison.OrdinalIgnoreCase))
+            {
+                IM = _testfunctions.Find(itf => itf.ID.Equals("RC", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase));
+            }
+            SetTestModeFunctionValueForTestCode(IM, "MU", "012".IndexOf(testcode[29]));
+            SetTestModeFunctionValueForTestCode(IM, "PH", "012".IndexOf(testcode[30]));
+            ITestMode RC = IM;
+
+            IM = SetTestModeForTestCode("FU", testcode[40] - '0', "DI", "SI");
+            SetTestModeFunctionValueForTestCode(IM, "TT", "123456789".IndexOf(testcode[39]));
+            return RC;
+        }
+
+        /// <summary>
         /// Activates modes[index] of the function with this ID (an index outside modes changes
         /// nothing) and returns the mode whose values GetTestCode encodes: the active mode or, for
         /// "DI", the mode used before it, or "SI".

@@ -1569,64 +1569,7 @@ namespace Selvivo.Instruments
 		/// </summary>
 		public override void SetValuesForTestCode(string testcode)
 		{
-			int i = "HIJKLMNO".IndexOf(testcode[0]) % 4;
-			if (i >= 0)
-			{
-				SetTestModeForTestCode("VT", i % 2, "DI", "EN");
-				SetTestModeForTestCode("PT", i / 2, "DI", "EN");
-			}
-			SetTestModeFunctionValueForTestCode(_testfunctions.Find(itf => itf.ID.Equals("PT", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("EN", StringComparison.OrdinalIgnoreCase)), "TM", "01".IndexOf(testcode[24]));
-
-			ITestMode TM = SetTestModeForTestCode("EB", testcode[14] - '0', "DI", "SI", "CO");
-			int digit = "012345678".IndexOf(testcode[1]);
-			i = "234BCDFGH".IndexOf(testcode[2]);
-			if (digit >= 0 && i >= 0)
-			{
-				SetTestModeFunctionValueForTestCode(TM, "CU", i / 3);
-				SetTestModeFunctionValueForTestCode(TM, "LI", i % 3 * 9 + digit);
-			}
-			SetTestModeFunctionValueForTestCode(TM, "TT", "12345".IndexOf(testcode[8]));
-
-			TM = SetTestModeForTestCode("IN", testcode[15] - '0', "DI", "SI", "CO");
-			SetVoltageAndLimitForTestCode(TM, "0123456789ABCDEFGHIJKL", 11, testcode[3]);
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[9]));
-
-			TM = SetTestModeForTestCode("IP", testcode[35] - '0', "DI", "SI", "CO");
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[34]));
-			SetVoltageAndLimitForTestCode(TM, "0123456789ABCDEFGHIJKL", 11, testcode[33]);
-
-			TM = SetTestModeForTestCode("SL", testcode[16] - '0', "DI", "SI", "CO");
-			SetTestModeFunctionValueForTestCode(TM, "LI", "0123456789ABCDEFG".IndexOf(testcode[4]));
-			SetTestModeFunctionValueForTestCode(TM, "TT", "QRSTUVZXY".IndexOf(testcode[10]));
-
-			TM = SetTestModeForTestCode("SP", testcode[38] - '0', "DI", "SI", "CO");
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[37]));
-			SetTestModeFunctionValueForTestCode(TM, "LI", "0123456789ABCDEFG".IndexOf(testcode[36]));
-
-			TM = SetTestModeForTestCode("LE", testcode[18] - '0', "DI", "SI", "CO");
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[12]));
-			SetTestModeFunctionValueForTestCode(TM, "LI", "0123456789ABCDEFG".IndexOf(testcode[6]));
-
-			TM = SetTestModeForTestCode("TL", testcode[19] - '0', "DI", "SI", "CO");
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[13]));
-			SetTestModeFunctionValueForTestCode(TM, "LI", "01234567".IndexOf(testcode[7]));
-
-			TM = SetTestModeForTestCode("CC", testcode[27] - '0', "DI", "SI", "CO");
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[26]));
-			SetTestModeFunctionValueForTestCode(TM, "LI", "0123456789AB".IndexOf(testcode[25]));
-
-			TM = SetTestModeForTestCode("RC", testcode[31] - '0', "DI", "SI", "AU");
-			SetTestModeFunctionValueForTestCode(TM, "IN", "012".IndexOf(testcode[28]));
-			if (TM.ID.Equals("AU", StringComparison.OrdinalIgnoreCase))
-			{
-				TM = _testfunctions.Find(itf => itf.ID.Equals("RC", StringComparison.OrdinalIgnoreCase)).TestModes.Find(itm => itm.ID.Equals("SI", StringComparison.OrdinalIgnoreCase));
-			}
-			SetTestModeFunctionValueForTestCode(TM, "MU", "012".IndexOf(testcode[29]));
-			SetTestModeFunctionValueForTestCode(TM, "PH", "012".IndexOf(testcode[30]));
-			SetTestModeFunctionValueForTestCode(TM, "TN", "01".IndexOf(testcode[32]));
-
-			TM = SetTestModeForTestCode("FU", testcode[40] - '0', "DI", "SI");
-			SetTestModeFunctionValueForTestCode(TM, "TT", "123456789".IndexOf(testcode[39]));
+			SetTestModeFunctionValueForTestCode(SetValuesForLongTestCode(testcode), "TN", "01".IndexOf(testcode[32]));
 		}
 
 	}
