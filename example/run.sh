@@ -14,7 +14,7 @@ cd "$(dirname "$0")/.."
 DRIVER=$1
 shift
 OUT=${OUT:-/tmp/selvivo-example}
-export LANG=en_US.ISO-8859-1 MONO_IOMAP=all
+export LANG=en_GB.ISO-8859-1 MONO_IOMAP=all
 
 mkdir -p "$OUT"
 dotnet build example/Example.csproj -p:OutputPath="$OUT/bin/" -p:IntermediateOutputPath="$OUT/obj/" >"$OUT/build.log" &&

@@ -1524,6 +1524,7 @@ namespace Selvivo.Instruments
                             ((MeasurementObject02)meas[measurementcount].Object).Relation = atr["txt"].Value;
                             ((MeasurementObject02)meas[measurementcount].Object).Relation_Name = atr["txt"].Value;
                             ((MeasurementObject02)meas[measurementcount].Object).Zipcode = atr["zip"].Value;
+                            ((MeasurementObject02)meas[measurementcount].Object).Place = atr["city"].Value;
                         }
                         ((MeasurementObject02)meas[measurementcount].Object).ObjectBrand = _device.Manufacturer;
                         ((MeasurementObject02)meas[measurementcount].Object).ObjectType = _device.Type;

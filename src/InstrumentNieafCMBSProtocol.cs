@@ -282,11 +282,10 @@ namespace Selvivo.Instruments
                                 case 369: //Id 180 300mA: Id=  mA
                                 case 370: //Id 0 500mA: Id=    mA
                                 case 371: //Id 180 500mA: Id=  mA
-                                    // IndexOf("", 4) always returns 4, so this takes the text from
-                                    // index 4 up to the first colon. For "Id 180 30mA: Id=" that
-                                    // is "80 30mA"; the later "mA" removal and Trim work on that
-                                    // slice.
-                                    value = lines[j].Substring(lines[j].IndexOf("", 4), ((lines[j].IndexOf(":", 0)) - (lines[j].IndexOf("", 4))));
+                                    // Takes the text from the space after the angle up to the first
+                                    // colon: for "Id 180 30mA: Id=" that is " 30mA"; the later "mA"
+                                    // removal and Trim leave the nominal current.
+                                    value = lines[j].Substring(lines[j].IndexOf(" ", 4), ((lines[j].IndexOf(":", 0)) - (lines[j].IndexOf(" ", 4))));
                                     value = value.Replace("mA", "").Trim();
                                     value = value.Replace(".", StringParser.NumberDecimalSeparator);
                                     // The nominal residual current taken from the label is stored

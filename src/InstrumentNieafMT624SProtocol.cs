@@ -174,6 +174,11 @@ namespace Selvivo.Instruments
                                 meas.Values[valuesCount].Value = fieldValue;
                                 valuesCount++;
                             }
+                            else if (codes[i] == 475)
+                            {
+                                // The running note replaces the one stored so far.
+                                meas.setValue(codes[i], fieldValue);
+                            }
                             else if (source[k].EndsWith("F") && (currentFieldValue.EndsWith("F") == false))
                             {
                                 meas.setValue(codes[i], fieldValue);

@@ -313,6 +313,7 @@ namespace Selvivo.Instruments
                         // handler moves the state past Init.
                         port.Write("MRD");
                         Thread.Sleep(threadsleeptime[speedcounter]);
+                        Application.DoEvents();
 
                         if ((_downloadstate != DownloadState.InitFail) && (_downloadstate != DownloadState.Init))
                         {

@@ -1472,13 +1472,15 @@ namespace Selvivo.Instruments
         /// <summary>
         /// Makes value ID index ("0", "1", ...) the active value of the mode function with this
         /// ID. Callers pass the position of the code character in the list of characters
-        /// GetTestCode writes for the values in turn; -1 (not in the list) changes nothing.
+        /// GetTestCode writes for the values in turn; -1 (not in the list), or an index the
+        /// function has no value for, changes nothing.
         /// </summary>
         internal void SetTestModeFunctionValueForTestCode(ITestMode IM, string id, int index)
         {
-            if (index >= 0)
+            ITestModeFunction ITMF = IM.TestModeFunctions.Find(itmf => itmf.ID.Equals(id, StringComparison.OrdinalIgnoreCase));
+            if (index >= 0 && ITMF.TestModeFunctionValues.Exists(itmfv => itmfv.ID == index.ToString()))
             {
-                IM.TestModeFunctions.Find(itmf => itmf.ID.Equals(id, StringComparison.OrdinalIgnoreCase)).SetITestModeFunctionValueWithSpecifiedIDToActive(index.ToString());
+                ITMF.SetITestModeFunctionValueWithSpecifiedIDToActive(index.ToString());
             }
         }
 

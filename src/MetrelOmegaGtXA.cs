@@ -352,11 +352,12 @@ namespace Selvivo.Instruments
 
                 MeasurementInfo definition = objMeasDefs.ToList().Where(s => s.Id == singletest.Measurement.BaseId).First();
 
-                // The limit variables are declared outside this loop. A result with no limits can
-                // therefore carry over bounds and a unit set by an earlier result of the same
-                // test.
+                // The limit variables are declared outside this loop and reset for each result, so a
+                // result does not carry over bounds and a unit set by an earlier result of the test.
                 foreach (MeasurementResult mr in singletest.Measurement.Results.ToList())
                 {
+                    unit = "";
+                    minvalue = maxvalue = null;
                     IMeasurementResultInfo resultinfo = definition.ResultInfoList.Where(rili => ((IIdentifiableObject)rili).Id.Equals(((MeasurementResult)mr).BaseId)).FirstOrDefault();
                     if (resultinfo != null)
                     {

@@ -134,9 +134,10 @@ namespace Selvivo.Instruments {
 
             Measurement meas = new Measurement(Measurement.ObjectTypes.FM_Device);
 
-            // Values are collected per row; the list is replaced so values from an earlier row are
-            // not carried into this one.
+            // Values are collected per row; the list and the columns' values are cleared so values
+            // from an earlier row are not carried into this one.
             this.measurementvalues = new List<MeasurementValue>();
+            this.Columns.ForEach(c => c.Value = null);
 
             if (values != null && values.Count > 0 )
             {
@@ -144,8 +145,7 @@ namespace Selvivo.Instruments {
                 for(int j=0;j < values.Count; j++)
                 {
 
-                    // Blank cells are skipped entirely and do not overwrite the column's stored
-                    // value.
+                    // Blank cells are skipped entirely.
                     if(!string.IsNullOrWhiteSpace(values[j]))
                     {
                         // A row with more cells than the header throws here, which stops the

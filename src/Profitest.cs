@@ -370,7 +370,7 @@ namespace Selvivo.Instruments
         }
 
         /// <summary>
-        /// Checks one record's checksum and passes it to the PSI parser; the ProfitestBC family
+        /// Checks one record's checksum and passes it to the PSI parser; the ProfitestTE family
         /// uses the BC layout.
         /// </summary>
         protected internal void ProcessDataRow(int measCount, string fieldSpecs)
@@ -384,7 +384,7 @@ namespace Selvivo.Instruments
                 this.meas[measCount].Valid = -1;
                 return;
             }
-            InstrumentProfitestProtocol protocol = this is ProfitestBC ? new InstrumentProfitestBCProtocol() : new InstrumentProfitestProtocol();
+            InstrumentProfitestProtocol protocol = this is ProfitestTE ? new InstrumentProfitestBCProtocol() : new InstrumentProfitestProtocol();
             if (!protocol.Process(this.meas[measCount], fieldSpecs))
                 this.MeasurementReject++;
         }

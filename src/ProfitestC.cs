@@ -366,7 +366,7 @@ namespace Selvivo.Instruments
 							// For this block the bytes at +6..+8 hold a test setting; a reading of
 							// 50 moves the codes up by two, any other reading than 25 or 50 resets
 							// the offset, so only "S" with 25 or 50 keeps the +1.
-							if (_receiveBuff[totalOffset + size + 6] != "2D")
+							if (_receiveBuff[totalOffset + size + 6].ToUpper() != "2D")
 							{
 								//  EARTH RESISTANCE
 								string myMant1 = _receiveBuff[totalOffset + size + 6];
@@ -380,9 +380,7 @@ namespace Selvivo.Instruments
 								{
 									myMant2 = "0" + myMant2;
 								}
-								// Integer division by 10000 comes first, so mantissas below 10000
-								// give zero before the exponent is applied.
-								string tempStr = (int.Parse(myMant1 + myMant2) / 10000 * Math.Pow(10, int.Parse(myExp) - 128)).ToString();
+								string tempStr = (StringParser.ParseDouble(myMant1 + myMant2) / 10000 * Math.Pow(10, checkExp(myExp) - 128)).ToString();
 
 								switch (tempStr)
 								{
@@ -523,7 +521,7 @@ namespace Selvivo.Instruments
 							// The setting at +3..+5 picks one of four code pairs; for 100, 250,
 							// 500, 1000 R is 0 to 3 and the pair is 423+2R and 424+2R, and any
 							// other reading stores codes 431 to 433 instead.
-							if (_receiveBuff[totalOffset + size + 3] != "2D")
+							if (_receiveBuff[totalOffset + size + 3].ToUpper() != "2D")
 							{
 								//  EARTH RESISTANCE
 								string myMant1 = _receiveBuff[totalOffset + size + 3];
@@ -537,7 +535,7 @@ namespace Selvivo.Instruments
 								{
 									myMant2 = "0" + myMant2;
 								}
-								string tempStr = (int.Parse(myMant1 + myMant2) / 10000 * Math.Pow(10, int.Parse(myExp) - 128)).ToString();
+								string tempStr = (StringParser.ParseDouble(myMant1 + myMant2) / 10000 * Math.Pow(10, checkExp(myExp) - 128)).ToString();
 
 								switch (tempStr)
 								{

@@ -116,7 +116,7 @@ namespace Selvivo.Instruments.Tests
             var driver = new NieafEazyPAT3140Usb();
             InstrumentEventArgs state = Import(driver, TesterLine.Data("imports-eazypat3140usb.csv"));
             Assert.True(state.DownloadSuccessFull);
-            Assert.Equal(2, state.MeasurementCount);
+            Assert.Equal(3, state.MeasurementCount);
             Measurement m1 = driver.Measurements[0], m2 = driver.Measurements[1];
             Assert.Equal("T-0101", ((MeasurementObject02)m1.Object).ObjectID);
             Assert.Equal("T-0101", Field(m1, "1"));
@@ -128,6 +128,9 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("1.45 Ohm", Q(m2, "Aarde").Value + " " + Q(m2, "Aarde").Unit);
             Assert.Equal("Fout", Q(m2, "Aarde resultaat").Value);
             Assert.DoesNotContain(Values(m2), v => v.Question == "Aarde Eenheid");
+            // The third row's empty earth and note cells give no values.
+            Assert.Equal(new[] { "Testobject nummer", "Omschrijving", "Locatie", "Laatste Testdatum", "Laatste Testresultaat", "Isolatie Weerstand", "Isolatie resultaat" },
+                Values(driver.Measurements[2]).Select(v => v.Question));
         }
 
         [Fact]

@@ -73,6 +73,7 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal(0.5, Value(m1, "Insulation").LowerLimitValue.Value, 6);
             Assert.Equal("Quay 12", ((MeasurementObject02)m1.Object).Address);
             Assert.Equal("2000", ((MeasurementObject02)m1.Object).Zipcode);
+            Assert.Equal("Antwerp", ((MeasurementObject02)m1.Object).Place);
             Assert.Equal("DEV-77", m1.MeasurementDeviceTypeFieldValues.Single(f => f.ID == "1").Value);
             Assert.Equal(2, m2.Result);
             Assert.Equal("0.3", Value(m2, "Insulation").Value);

@@ -67,7 +67,7 @@ namespace Selvivo.Instruments.Tests
         }
 
         [Fact]
-        public void ProfitestCParsesNotesAndSkipsAMissingReading()
+        public void ProfitestCParsesNotesAndTestSettingsAndSkipsAMissingReading()
         {
             var driver = new ProfitestC();
             Assert.True(driver.ProcessDownloadedData(Measurement.ObjectTypes.FM_Device, File.ReadAllText(TesterLine.Data("gm2-profitestc.txt")), "12;34"));
@@ -88,6 +88,9 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("SHED LAMP   02", ((MeasurementObject02)m2.Object).ObjectID);
             Assert.Equal("0.45", V(m2, 402));
             Assert.Equal("230", V(m2, 403));
+            // An 'S' test at setting 25 and an E_R test at setting 500 pick their codes by the setting.
+            Assert.Equal(new[] { "S", "1.2", "3.5", "0.28", "1.5", "22", "" },
+                new[] { V(m2, 404), V(m2, 407), V(m2, 411), V(m2, 415), V(m2, 427), V(m2, 428), V(m2, 432) });
         }
 
         [Fact]
@@ -187,9 +190,9 @@ namespace Selvivo.Instruments.Tests
         }
 
         [Fact]
-        public void ProfitestBCDownloadParsesTheRecordsThroughTheBCLayout()
+        public void ProfitestTEDownloadParsesTheRecordsThroughTheBCLayout()
         {
-            var driver = new ProfitestBC();
+            var driver = new ProfitestTE();
             InstrumentEventArgs state = Download(driver, "profitest.txt", "12;34");
             Assert.True(state.DownloadSuccessFull);
             Assert.Equal(2, driver.MeasurementCount);

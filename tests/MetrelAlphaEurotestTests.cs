@@ -49,6 +49,17 @@ namespace Selvivo.Instruments.Tests
                 new object[] { second.Result, Value(second, 670), Value(second, 659), Value(second, 667), Value(second, 668) });
         }
 
+        [Fact]
+        public void AlphaGTDownloadFromASilentTesterEndsAfterItsTimeout()
+        {
+            var driver = new MetrelAlphaGT();
+            ScanningDeviceFinishedEventArgs finished = null;
+            driver.ScanningDeviceFinished += (s, e) => finished = e;
+            using (var line = new TesterLine("silent.txt"))
+                driver.DownloadMeasurements(Measurement.ObjectTypes.FM_Device, line.Port, "", Instrument.DownloadTypes.Measurements);
+            Assert.False(finished.Successful);
+        }
+
         [Theory]
         [InlineData(typeof(MetrelAlphaGT), "")]
         [InlineData(typeof(MetrelAlphaGTLite), "1=PAT-0201")]

@@ -117,9 +117,9 @@ namespace Selvivo.Instruments.Tests
         }
 
         [Theory]
-        [InlineData("BetaGT", "I02000001111110000000010010010112001")]
-        [InlineData("SigmaGT", "I020000011Q111000000443000102001101001011")]
-        public void TestCodeFromTreeAndTreeFromCode(string model, string expected)
+        [InlineData("BetaGT", "I02000001111110000000010010010112001", "I0F000001111110000000010010010112001")]
+        [InlineData("SigmaGT", "I020000011Q111000000443000102001101001011", "I020000011Q111000000443000102001101001011")]
+        public void TestCodeFromTreeAndTreeFromCode(string model, string expected, string withCurrentF)
         {
             var driver = Driver(model);
             List<ITestFunction> tree = driver.GetTestFunctions();
@@ -143,6 +143,9 @@ namespace Selvivo.Instruments.Tests
             other.SetValuesForTestCode(expected);
             Assert.Equal(expected, other.GetTestCode(other.GetTestFunctions()));
             Assert.Equal("SI", other.GetTestFunctions().Find(f => f.ID == "RC").GetActiveITestModes()[0].ID);
+            // 'F' in slot 2 names a current that SigmaGT's catalogue lacks; that setting stays as it is.
+            other.SetValuesForTestCode(expected.Remove(2, 1).Insert(2, "F"));
+            Assert.Equal(withCurrentF, other.GetTestCode(other.GetTestFunctions()));
         }
 
         [Theory]

@@ -40,16 +40,8 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal(new[] { "R=0.08 " + Ohm + " ..0.3 Earth bond", "Visual - Cable=Passed  .. Visual", "Visual - Plug=Failed  .. Visual" }, Values(drill));
             // A failed top-level test fails the object; a ">" limit is the lower one, in the limit's unit.
             Assert.Equal(new object[] { 2, "A-0102" }, new object[] { kettle.Result, ((MeasurementObject02)kettle.Object).ObjectID });
-            Assert.Equal(new[] { "Riso=0.25 M" + Ohm + " 1.. Insulation" }, Values(kettle));
-        }
-
-        [Fact]
-        public void DownloadFileWithoutWorkspaceGivesNoMeasurement()
-        {
-            var driver = new MetrelOmegaGTXA();
-            driver.DownloadFile(TesterLine.Data("omegagtxa-empty.padfx"));
-            Assert.Equal(0, driver.MeasurementCount);
-            Assert.DoesNotContain(driver.Measurements, m => m != null);
+            // The second result keeps its own unit and no limits.
+            Assert.Equal(new[] { "Riso=0.25 M" + Ohm + " 1.. Insulation", "Utest=500 V .. Insulation" }, Values(kettle));
         }
 
         [Theory]

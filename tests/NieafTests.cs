@@ -130,6 +130,7 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("233", V(m2, 328));
             Assert.Equal("50.1", V(m2, 329));
             Assert.Equal("0.44", V(m2, 396));
+            Assert.Equal(new[] { "100", "41.2mA" }, new[] { V(m2, 397), V(m2, 367) });
         }
 
         [Fact]
@@ -140,7 +141,7 @@ namespace Selvivo.Instruments.Tests
             Measurement m1 = driver.Measurements[0], m2 = driver.Measurements[1];
             Assert.Equal("000451", ((MeasurementObject02)m1.Object).ObjectID);
             Assert.Equal(1, m1.Result);
-            Assert.Equal("5/2/2016", m1.Date);
+            Assert.Equal("05/02/2016", m1.Date);
             Assert.Equal("25A", V(m1, 124));
             Assert.Equal("0.21", V(m1, 125));
             Assert.Equal(">19.9", V(m1, 126));
@@ -184,10 +185,10 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal(2, driver.MeasurementCount);
             Measurement m1 = driver.Measurements[0], m2 = driver.Measurements[1];
             Assert.Equal("3021", ((MeasurementObject02)m1.Object).ObjectID);
-            Assert.Equal("8/9/2018", m1.Date);
+            Assert.Equal("08/09/2018", m1.Date);
             Assert.Equal("10A", V(m1, 110));
             Assert.Equal("0.14", V(m1, 112));
-            Assert.Equal("PRINTER", V(m1, 475));
+            Assert.Equal("PRINTERHAL", V(m1, 475));
             Assert.Equal(0, m2.Result);
             Assert.Equal("1.5", V(m2, 111));
             Assert.Equal("0.30 F", V(m2, 112));
@@ -225,7 +226,7 @@ namespace Selvivo.Instruments.Tests
             Assert.True(driver.ProcessDownloadedData(Measurement.ObjectTypes.FM_Device, data, ""));
             Assert.Equal(3, driver.MeasurementCount);
             Measurement m1 = driver.Measurements[0];
-            Assert.Equal("6/21/2019", m1.Date);
+            Assert.Equal("21/06/2019", m1.Date);
             var o = (MeasurementObject02)m1.Object;
             Assert.Equal("KAST-A1", o.ObjectID);
             Assert.Equal("BOORMACHINE", o.ObjectDescription);
