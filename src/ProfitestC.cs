@@ -369,18 +369,7 @@ namespace Selvivo.Instruments
 							if (_receiveBuff[totalOffset + size + 6].ToUpper() != "2D")
 							{
 								//  EARTH RESISTANCE
-								string myMant1 = _receiveBuff[totalOffset + size + 6];
-								string myMant2 = _receiveBuff[totalOffset + size + 7];
-								string myExp = _receiveBuff[totalOffset + size + 8];
-								if ((myMant1.Length == 1))
-								{
-									myMant1 = "0" + myMant1;
-								}
-								if ((myMant2.Length == 1))
-								{
-									myMant2 = "0" + myMant2;
-								}
-								string tempStr = (StringParser.ParseDouble(myMant1 + myMant2) / 10000 * Math.Pow(10, checkExp(myExp) - 128)).ToString();
+								string tempStr = decodeValue(totalOffset + size + 6).ToString();
 
 								switch (tempStr)
 								{
@@ -524,18 +513,7 @@ namespace Selvivo.Instruments
 							if (_receiveBuff[totalOffset + size + 3].ToUpper() != "2D")
 							{
 								//  EARTH RESISTANCE
-								string myMant1 = _receiveBuff[totalOffset + size + 3];
-								string myMant2 = _receiveBuff[totalOffset + size + 4];
-								string myExp = _receiveBuff[totalOffset + size + 5];
-								if ((myMant1.Length == 1))
-								{
-									myMant1 = "0" + myMant1;
-								}
-								if ((myMant2.Length == 1))
-								{
-									myMant2 = "0" + myMant2;
-								}
-								string tempStr = (StringParser.ParseDouble(myMant1 + myMant2) / 10000 * Math.Pow(10, checkExp(myExp) - 128)).ToString();
+								string tempStr = decodeValue(totalOffset + size + 3).ToString();
 
 								switch (tempStr)
 								{
@@ -1065,19 +1043,7 @@ namespace Selvivo.Instruments
 			{
 				if ((_receiveBuff[totalOffset + i].ToUpper() != "2D"))
 				{
-					string myMant1 = _receiveBuff[totalOffset + i];
-					string myMant2 = _receiveBuff[totalOffset + 1 + i];
-					string myExp = checkExp(_receiveBuff[totalOffset + 2 + i]).ToString();
-					if ((myMant1.Length == 1))
-					{
-						myMant1 = "0" + myMant1;
-					}
-					if ((myMant2.Length == 1))
-					{
-						myMant2 = "0" + myMant2;
-					}
-					// Example: bytes "12","34" and exponent 130 give 1234 / 10000 * 10^2 = 12.34.
-					double tempValue = StringParser.ParseDouble(myMant1 + myMant2) / 10000 * Math.Pow(10, StringParser.ParseDouble(myExp) - 128);
+					double tempValue = decodeValue(totalOffset + i);
 					//  if we have not note the note
 					if ((meas[measCount].getValue(int.Parse(codeNo[i / 3])) == null))
 					{
@@ -1095,6 +1061,26 @@ namespace Selvivo.Instruments
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Decodes the three bytes at offset: two mantissa bytes read as decimal digits and one
+		/// exponent biased by 128. Example: bytes "12","34" and exponent 130 give
+		/// 1234 / 10000 * 10^2 = 12.34.
+		/// </summary>
+		private double decodeValue(long offset)
+		{
+			string myMant1 = _receiveBuff[offset];
+			string myMant2 = _receiveBuff[offset + 1];
+			if ((myMant1.Length == 1))
+			{
+				myMant1 = "0" + myMant1;
+			}
+			if ((myMant2.Length == 1))
+			{
+				myMant2 = "0" + myMant2;
+			}
+			return StringParser.ParseDouble(myMant1 + myMant2) / 10000 * Math.Pow(10, checkExp(_receiveBuff[offset + 2]) - 128);
 		}
 
 		/// <summary>
