@@ -15,7 +15,7 @@ namespace Selvivo.Instruments
         {
             // dbno is always written empty; the children are nested between the tags, each part
             // followed by a line break.
-            return string.Format("<BUILDING dbno={0} id={1} txt={2}>{3}{4}</BUILDING>{5}", "\"\"", "\"" + this.ID + "\"", "\"" + this.Descr + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
+            return string.Format("<BUILDING dbno={0} id={1} txt={2}>{3}{4}</BUILDING>{5}", "\"\"", "\"" + System.Security.SecurityElement.Escape(this.ID) + "\"", "\"" + System.Security.SecurityElement.Escape(this.Descr) + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
         }
     }
 }

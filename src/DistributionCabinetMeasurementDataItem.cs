@@ -15,7 +15,7 @@ namespace Selvivo.Instruments
         {
             // dbno is always written empty; the line breaks matter because the upload sends the
             // XML line by line.
-            return string.Format("<DISTRIBUTIONCABINET dbno={0} id={1} txt={2}>{3}{4}</DISTRIBUTIONCABINET>{5}", "\"\"", "\"" + this.ID + "\"", "\"" + this.Descr + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
+            return string.Format("<DISTRIBUTIONCABINET dbno={0} id={1} txt={2}>{3}{4}</DISTRIBUTIONCABINET>{5}", "\"\"", "\"" + System.Security.SecurityElement.Escape(this.ID) + "\"", "\"" + System.Security.SecurityElement.Escape(this.Descr) + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
         }
     }
 }
