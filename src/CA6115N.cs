@@ -1133,19 +1133,17 @@ namespace Selvivo.Instruments
 
                     }
                     value = new CAReadInMeasurementValue(this, 618, measuringdevice.GetLayOutItem(618), splitarray[62]);
-                    // The first two conditions both test "0", so the second branch can never be
-                    // reached. A cell such as "01" matches none of them and is stored verbatim.
-                    // Trim does not strip a leading zero, so "00" also falls through to the raw
-                    // text.
-                    if (splitarray[62].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    // The two-character cells "00", "01" and "02" map to fail, OK and unknown.
+                    // Any other cell is stored verbatim.
+                    if (splitarray[62].Trim().Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Fail);
                     }
-                    else if (splitarray[62].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[62].Trim().Equals("01", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_OK);
                     }
-                    else if (splitarray[62].Trim().Equals("2", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[62].Trim().Equals("02", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Unknown);
                     }
@@ -1166,15 +1164,15 @@ namespace Selvivo.Instruments
                         Values.Add(value);
                     }
                     value = new CAReadInMeasurementValue(this, 619, measuringdevice.GetLayOutItem(619), splitarray[63]);
-                    if (splitarray[63].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    if (splitarray[63].Trim().Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Fail);
                     }
-                    else if (splitarray[63].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[63].Trim().Equals("01", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_OK);
                     }
-                    else if (splitarray[63].Trim().Equals("2", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[63].Trim().Equals("02", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Unknown);
                     }
@@ -1192,15 +1190,15 @@ namespace Selvivo.Instruments
                         Values.Add(value);
                     }
                     value = new CAReadInMeasurementValue(this, 620, measuringdevice.GetLayOutItem(620), splitarray[64]);
-                    if (splitarray[64].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    if (splitarray[64].Trim().Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Fail);
                     }
-                    else if (splitarray[64].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[64].Trim().Equals("01", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_OK);
                     }
-                    else if (splitarray[64].Trim().Equals("2", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[64].Trim().Equals("02", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Unknown);
                     }
@@ -1218,15 +1216,15 @@ namespace Selvivo.Instruments
                         Values.Add(value);
                     }
                     value = new CAReadInMeasurementValue(this, 621, measuringdevice.GetLayOutItem(621), splitarray[65]);
-                    if (splitarray[65].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    if (splitarray[65].Trim().Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Fail);
                     }
-                    else if (splitarray[65].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[65].Trim().Equals("01", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_OK);
                     }
-                    else if (splitarray[65].Trim().Equals("2", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[65].Trim().Equals("02", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Unknown);
                     }
@@ -1241,18 +1239,19 @@ namespace Selvivo.Instruments
                     {
                         value = new CAReadInMeasurementValue(this, 627, measuringdevice.GetLayOutItem(627), GetFloatingPointNumber(splitarray[80] + splitarray[81] + splitarray[82] + splitarray[83]));
                         value.Value = GetFloatingPointNumber(splitarray[80] + splitarray[81] + splitarray[82] + splitarray[83]);
+                        value.UseAsDistributionValue = MeasurementSheet_MeasurementValues.Distr_I_L1;
                         Values.Add(value);
                     }
                     value = new CAReadInMeasurementValue(this, 622, measuringdevice.GetLayOutItem(622), splitarray[66]);
-                    if (splitarray[66].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    if (splitarray[66].Trim().Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Fail);
                     }
-                    else if (splitarray[66].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[66].Trim().Equals("01", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_OK);
                     }
-                    else if (splitarray[66].Trim().Equals("2", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[66].Trim().Equals("02", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Unknown);
                     }
@@ -1267,19 +1266,18 @@ namespace Selvivo.Instruments
                     {
                         value = new CAReadInMeasurementValue(this, 628, measuringdevice.GetLayOutItem(628), GetFloatingPointNumber(splitarray[84] + splitarray[85] + splitarray[86] + splitarray[87]));
                         value.Value = GetFloatingPointNumber(splitarray[84] + splitarray[85] + splitarray[86] + splitarray[87]);
-                        value.UseAsDistributionValue = MeasurementSheet_MeasurementValues.Distr_I_L1;
                         Values.Add(value);
                     }
                     value = new CAReadInMeasurementValue(this, 623, measuringdevice.GetLayOutItem(623), splitarray[67]);
-                    if (splitarray[67].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    if (splitarray[67].Trim().Equals("00", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Fail);
                     }
-                    else if (splitarray[67].Trim().Equals("0", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[67].Trim().Equals("01", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_OK);
                     }
-                    else if (splitarray[67].Trim().Equals("2", StringComparison.OrdinalIgnoreCase))
+                    else if (splitarray[67].Trim().Equals("02", StringComparison.OrdinalIgnoreCase))
                     {
                         value.Value = (Messages.Result_Unknown);
                     }
@@ -1983,9 +1981,9 @@ namespace Selvivo.Instruments
                 // This suppresses finalization of the port, so that the finalizer of the port
                 // object does not close it while the download is running.
                 System.GC.SuppressFinalize(port);
-                // The handler is added on every call and never removed. So a repeated download
-                // adds another subscription, and each DataReceived then runs the state machine
-                // more than once.
+                // Any earlier subscription is removed first, so a repeated download keeps a
+                // single handler.
+                port.DataReceived -= new SerialDataReceivedEventHandler(port_DataReceived);
                 port.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
 
                 _downloadstate = DownloadState.Init;
@@ -2186,13 +2184,20 @@ namespace Selvivo.Instruments
                         if (System.Text.RegularExpressions.Regex.Match(_datareceived, "\\d\\d\\d\\s\\d\\d\\d\\d\\d\\d\\r").Success)
                         {
                             _recordcount = int.Parse(System.Text.RegularExpressions.Regex.Match(_datareceived, "\\d\\d\\d\\s\\d\\d\\d\\d\\d\\d\\r").ToString().Substring(0, 3));
-                            // A count of 000 allocates an empty array. No "Mg" advances it to
-                            // Finish, because the record loop compares the next index against the
-                            // count.
+                            // A count of 000 allocates an empty array and goes straight to
+                            // Finish.
                             _measurements = new string[_recordcount.Value];
                             _datareceived = "";
-                            _downloadstate = DownloadState.GetData;
-                            port.Write("Mg" + Environment.NewLine);
+                            if (_recordcount == 0)
+                            {
+                                _downloadstate = DownloadState.Finish;
+                                port.Write("Rf" + Environment.NewLine);
+                            }
+                            else
+                            {
+                                _downloadstate = DownloadState.GetData;
+                                port.Write("Mg" + Environment.NewLine);
+                            }
                         }
                         break;
                     case DownloadState.GetData:
