@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Windows.Forms;
 
 namespace Selvivo.Instruments
@@ -34,15 +35,15 @@ namespace Selvivo.Instruments
         public override string GetXMLTag()
         {
             // Child tags sit between the opening and closing tag on their own line; the same
-            // quoting rule as the other records applies, with no escaping of embedded quotes.
+            // quoting rule as the other records applies, with embedded special characters escaped.
             return string.Format("<CIRCUIT dbno={0} id={1} txt={2} nominalcurrent={3} characteristic={4} typeofconduction={5} numberofconduction={6} crosssection={7}>{8}{9}</CIRCUIT>{10}", "\"\"",
-                "\"" + this.ID + "\"",
-                "\"" + this.Descr + "\"",
-                "\"" + this.Properties[0].Value + "\"",
-                "\"" + this.Properties[1].Value + "\"",
-                "\"" + this.Properties[2].Value + "\"",
-                "\"" + this.Properties[3].Value + "\"",
-                "\"" + this.Properties[4].Value + "\"",
+                "\"" + SecurityElement.Escape(this.ID) + "\"",
+                "\"" + SecurityElement.Escape(this.Descr) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[0].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[1].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[2].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[3].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[4].Value) + "\"",
                 Environment.NewLine,
                 this.Childs.GetXMLTag(),
                 Environment.NewLine);
