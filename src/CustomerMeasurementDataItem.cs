@@ -13,9 +13,8 @@ namespace Selvivo.Instruments
         }
         public override string GetXMLTag()
         {
-            // dbno is always written empty; ID and Descr go in unescaped, so quotes or angle
-            // brackets in them break the XML.
-            return string.Format("<CUSTOMER dbno={0} id={1} txt={2}>{3}{4}</CUSTOMER>{5}", "\"\"", "\"" + this.ID + "\"", "\"" + this.Descr + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
+            // dbno is always written empty; ID and Descr are escaped for use as attribute values.
+            return string.Format("<CUSTOMER dbno={0} id={1} txt={2}>{3}{4}</CUSTOMER>{5}", "\"\"", "\"" + System.Security.SecurityElement.Escape(this.ID) + "\"", "\"" + System.Security.SecurityElement.Escape(this.Descr) + "\"", System.Environment.NewLine, this.Childs.GetXMLTag(), System.Environment.NewLine);
         }
     }
 }
