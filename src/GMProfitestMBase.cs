@@ -636,6 +636,7 @@ namespace Selvivo.Instruments
 					if (IsInterrupted)
 					{
 						HandleInterrupt();
+						result = false;
 						DownloadSuccessFull = false;
 						DownloadFinished = true;
 
@@ -668,6 +669,7 @@ namespace Selvivo.Instruments
 							if (IsInterrupted)
 							{
 								HandleInterrupt();
+								result = false;
 								DownloadSuccessFull = false;
 								DownloadFinished = true;
 								
