@@ -764,7 +764,7 @@ namespace Selvivo.Instruments
             groupval.Group_Circuit_Zcirc_Ik = meas.Exists(571) ? meas.getValue(838) : meas.Exists(572) ? meas.getValue(649) : "";
             groupval.Group_Circuit_Zinternal = meas.Exists(573) ? meas.getValue(833) : "";
             groupval.Group_Circuit_Zinternal_Ik = meas.Exists(573) ? meas.getValue(839) : "";
-            groupval.Group_EarthLeak_I = meas.getValue(644);
+            groupval.Group_EarthLeak_I = meas.getValue(643);
             groupval.Group_EarthLeak_T = meas.getValue(645);
             groupval.Group_Isolation_L1PE = meas.getValue(652);
             groupval.Group_Isolation_NPE = meas.getValue(653);
