@@ -65,7 +65,7 @@ namespace Selvivo.Instruments
                 // The device writes day before month, so the text is parsed as d/M/yyyy in Dutch
                 // culture, e.g. "3/11/2020" is 3 November; an unparsable date leaves meas.Date
                 // unchanged.
-                if (DateTime.TryParseExact(r.Value, "d/M/yyyy", System.Globalization.CultureInfo.CreateSpecificCulture("nl"), System.Globalization.DateTimeStyles.None, out date))
+                if (DateTime.TryParseExact(r.Value, "d'/'M'/'yyyy", System.Globalization.CultureInfo.CreateSpecificCulture("nl"), System.Globalization.DateTimeStyles.None, out date))
                 {
                     meas.Date = date.ToShortDateString();
                 }
