@@ -25,8 +25,8 @@ namespace Selvivo.Instruments
          var values = new List<MeasurementValue>();
          
          string measuredprotectiveclassification = string.Empty;
-         // The result starts as passed and nothing below changes it, so a parsed line is always
-         // reported as passed.
+         // The result starts as passed and is set to failed when the visual check or an IEC
+         // test result reports a failure.
          meas.Result = UCMDevice.TestResults.Passed;
          
          // 1. Prufnummer
@@ -105,6 +105,7 @@ namespace Selvivo.Instruments
             val = new MeasurementValue(null, Messages.Fluke6500_VisualCheck,
                   txtVal.StartsWith("p") || txtVal.StartsWith("g") ? Messages.Result_OK : Messages.Result_Fail, "", null, null, Messages.Fluke6500_VisualCheck);
             values.Add(val);
+            if (!(txtVal.StartsWith("p") || txtVal.StartsWith("g"))) { meas.Result = Measurement.Results.Fail; }
          
          }
 
@@ -413,6 +414,7 @@ namespace Selvivo.Instruments
             var txtVal = RemoveNulls(tokens[64]).Trim();
             val = new MeasurementValue(null, Messages.Fluke6500_IEC_ProtectiveConductorTest, txtVal, "", null, null, Messages.Fluke6500_Group_MeasurementValues);
             values.Add(val);
+            if (txtVal.ToLower().StartsWith("f")) { meas.Result = Measurement.Results.Fail; }
 
          }
 
@@ -422,6 +424,7 @@ namespace Selvivo.Instruments
             var txtVal = RemoveNulls(tokens[66]).Trim();
             val = new MeasurementValue(null, Messages.Fluke6500_IEC_InsulationTest, txtVal, "", null, null, Messages.Fluke6500_Group_MeasurementValues);
             values.Add(val);
+            if (txtVal.ToLower().StartsWith("f")) { meas.Result = Measurement.Results.Fail; }
 
          }
 
