@@ -210,9 +210,9 @@ namespace Selvivo.Instruments
             }
             try
             {
-                // Same check for the date; the dd-MM-yyyy text depends on the current culture to
-                // parse.
-                Convert.ToDateTime(meas.getValue(0x1dc));
+                // Same check for the date; the dd-MM-yyyy text is parsed with that exact format,
+                // independent of the current culture.
+                DateTime.ParseExact(Convert.ToString(meas.getValue(0x1dc)), "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 meas.Date = meas.getValue(0x1dc);
             }
             catch
