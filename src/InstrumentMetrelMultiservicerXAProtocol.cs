@@ -1226,15 +1226,14 @@ namespace Selvivo.Instruments
                         valuecountlocal++; //Show
                         break;
 
-                    // 'G' and 'H' write to 852 and 853, the same ids used above for the isolation
-                    // duration and test count, so those ids can appear twice in one record.
+                    // 'F', 'G' and 'H' scale by 10, 100 and 1000 into 851.
                     case "G":
-                        measurementvaluelist.Add(new MeasurementValue(852, ((step) * 100.0).ToString()));
+                        measurementvaluelist.Add(new MeasurementValue(851, ((step) * 100.0).ToString()));
                         valuecountlocal++; //Show
                         break;
 
                     case "H":
-                        measurementvaluelist.Add(new MeasurementValue(853, ((step) * 1000.0).ToString()));
+                        measurementvaluelist.Add(new MeasurementValue(851, ((step) * 1000.0).ToString()));
                         valuecountlocal++; //Show
                         break;
                 }
@@ -2765,7 +2764,7 @@ namespace Selvivo.Instruments
                         break;
                 }
 
-                switch (testcodeindex[44].ToString())
+                switch (((int)testcodeindex[44]).ToString())
                 {
                     case "32":
                         measurementvaluelist.Add(new MeasurementValue(904, "2"));
@@ -3298,7 +3297,7 @@ namespace Selvivo.Instruments
                         break;
                 }
 
-                switch (testcodeindex[48].ToString())
+                switch (((int)testcodeindex[48]).ToString())
                 {
                     case "32":
                         measurementvaluelist.Add(new MeasurementValue(904, "2"));
