@@ -396,12 +396,12 @@ namespace Selvivo.Instruments
             // startLV.
             if (meas.Type.Equals(Measurement.ObjectTypes.FM_Device))
             {
-                ((MeasurementObject02)meas.Object).ObjectID = values[4].ToString();
-                ((MeasurementObject02)meas.Object).L0 = values[2].ToString();
-                ((MeasurementObject02)meas.Object).L1 = values[3].ToString();
-                ((MeasurementObject02)meas.Object).ObjectBrand = values[16].ToString();
-                ((MeasurementObject02)meas.Object).ObjectType = values[17].ToString();
-                ((MeasurementObject02)meas.Object).Testcode = values[8].ToString();
+                ((MeasurementObject02)meas.Object).ObjectID = values[3].ToString();
+                ((MeasurementObject02)meas.Object).L0 = values[1].ToString();
+                ((MeasurementObject02)meas.Object).L1 = values[2].ToString();
+                ((MeasurementObject02)meas.Object).ObjectBrand = values[15].ToString();
+                ((MeasurementObject02)meas.Object).ObjectType = values[16].ToString();
+                ((MeasurementObject02)meas.Object).Testcode = values[7].ToString();
             }
         }
 
