@@ -186,7 +186,7 @@ namespace Selvivo.Instruments
                             else if (source[k].EndsWith("F") || (!currentFieldValue.EndsWith("F")))
                             {
                                 // Earth and dielectric keep the largest reading and the rest keep
-                                // the smallest, compared as strings, so "10" sorts before "9".
+                                // the smallest, compared as numbers when both parse, else as strings.
                                 // "HIGH" or "HOOG" counts as the top value.
                                 if ((codes[i] == 112) || (codes[i] == 114))
                                 {
@@ -197,7 +197,7 @@ namespace Selvivo.Instruments
                                             meas.setValue(codes[i], fieldValue);
                                         }
                                     }
-                                    else if (((currentFieldValue != "HIGH") && (currentFieldValue != "HOOG")) && (currentFieldValue.CompareTo(fieldValue) < 0))
+                                    else if (((currentFieldValue != "HIGH") && (currentFieldValue != "HOOG")) && (CompareReadings(currentFieldValue, fieldValue) < 0))
                                     {
                                         meas.setValue(codes[i], fieldValue);
                                     }
@@ -206,7 +206,7 @@ namespace Selvivo.Instruments
                                 {
                                     if ((currentFieldValue != "HIGH") && (currentFieldValue != "HOOG"))
                                     {
-                                        if (currentFieldValue.CompareTo(fieldValue) > 0)
+                                        if (CompareReadings(currentFieldValue, fieldValue) > 0)
                                         {
                                             meas.setValue(codes[i], fieldValue);
                                         }
@@ -258,7 +258,6 @@ namespace Selvivo.Instruments
 
         protected internal virtual void setObject(ref Measurement meas, string values, string fieldSpecs)
         {
-            values.ToCharArray(0, values.Length);
             string[] specs = fieldSpecs.Split(';');
             string[] positions = new string[] { "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
             specs.CopyTo(positions, 0);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Selvivo.Instruments
 {
@@ -49,6 +50,26 @@ namespace Selvivo.Instruments
                 value >>= 1;
             }
             return bits.ToArray();
+        }
+
+        /// <summary>
+        /// Compares two readings by the number they start with, so "9.0" is smaller than "10.0" and
+        /// "0.30 F" reads as 0.30; readings that do not start with a number compare as text.
+        /// </summary>
+        protected static int CompareReadings(string a, string b)
+        {
+            double x, y;
+            if (TryParseReading(a, out x) && TryParseReading(b, out y))
+                return x.CompareTo(y);
+            return a.CompareTo(b);
+        }
+
+        private static bool TryParseReading(string value, out double number)
+        {
+            int n = 0;
+            while (n < value.Length && (char.IsDigit(value[n]) || value[n] == '.' || value[n] == ','))
+                n++;
+            return double.TryParse(value.Substring(0, n).Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out number);
         }
     }
 }
