@@ -204,7 +204,7 @@ namespace Selvivo.Instruments
                                             meas.setValue(codes[i], fieldValue);
                                         }
                                     }
-                                    else if (((test2 != "HIGH") && (test2 != "HOOG")) && (test2.CompareTo(fieldValue) < 0))
+                                    else if (((test2 != "HIGH") && (test2 != "HOOG")) && ((codes[i] == 475 ? test2.CompareTo(fieldValue) : CompareReadings(test2, fieldValue)) < 0))
                                     {
                                         meas.setValue(codes[i], fieldValue);
                                     }
@@ -213,7 +213,7 @@ namespace Selvivo.Instruments
                                 {
                                     if ((test2 != "HIGH") && (test2 != "HOOG"))
                                     {
-                                        if (test2.CompareTo(fieldValue) > 0)
+                                        if (CompareReadings(test2, fieldValue) > 0)
                                         {
                                             meas.setValue(codes[i], fieldValue);
                                         }
@@ -250,7 +250,6 @@ namespace Selvivo.Instruments
 
         protected internal virtual void setObject(ref Measurement meas, string values, string fieldSpecs)
         {
-            values.ToCharArray(0, values.Length);
             string[] specs = fieldSpecs.Split(';');
             string[] positions = new string[] { "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
             specs.CopyTo(positions, 0);
