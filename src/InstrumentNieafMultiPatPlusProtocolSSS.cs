@@ -173,7 +173,7 @@ namespace Selvivo.Instruments {
 
                         // Moving past this block lets the next search find a later repeat of the
                         // same identifier.
-                        lastPos = identifierPos + identifierLength[i];
+                        lastPos = identifierPos + identifierLength[i] + 1;
                     }
                     #endregion
                     #region - 243, 244, 247 and 248 -
@@ -197,7 +197,7 @@ namespace Selvivo.Instruments {
                         values = PatvalToString(BasicMethods.MAKEWORD(_data[identifierPos + 3], _data[identifierPos + 2]));
                         StoreValue(ref meas, ID, values, ref cnt);
 
-                        lastPos = identifierPos + identifierLength[i];
+                        lastPos = identifierPos + identifierLength[i] + 1;
                     }
                     #endregion
                     #region - 245 -
@@ -212,7 +212,7 @@ namespace Selvivo.Instruments {
                         values = PatvalToString(BasicMethods.MAKEWORD(_data[identifierPos + 3], _data[identifierPos + 2]));
                         StoreValue(ref meas, 556, values, ref cnt);
 
-                        lastPos = identifierPos + identifierLength[i];
+                        lastPos = identifierPos + identifierLength[i] + 1;
                     }
                     #endregion
                     #region - 249 -
