@@ -157,7 +157,7 @@ namespace Selvivo.Instruments
 								// The test current is only held here and stored when the next
 								// earth reading arrives, so a printout without an earth line never
 								// stores code 124.
-								sVtest = split[i].Replace("TESTSTR.AARD.","").Replace("!","±").Trim();
+								sVtest = split[i].Replace("TESTSTR.AARD.","").Replace("TESTSTR.AARD","").Replace("!","±").Trim();
 								bskip = true;
 							break;
 							case 125:
@@ -260,9 +260,9 @@ namespace Selvivo.Instruments
 										//normal compare, can do straight comparison
 										else if (compare != "HIGH" && compare != "HOOG" && !compare.StartsWith(">"))
 										{		
-											// String compare, not numeric: "9.0" counts as larger
-											// than "10.0".
-											if (compare.CompareTo(sValue) < 0)
+											// Numeric compare when both readings start with a
+											// number, otherwise string compare.
+											if (CompareReadings(compare, sValue) < 0)
 											{
 												meas.setValue(codes[iDescr],sValue);
 											}
@@ -274,9 +274,9 @@ namespace Selvivo.Instruments
 										{
 											if (compare != "HIGH" && compare != "HOOG")
 											{		
-												// The other readings keep the smaller text; HIGH or
+												// The other readings keep the smaller reading; HIGH or
 												// HOOG is only kept when no numeric reading arrives.
-												if (compare.CompareTo(sValue) > 0)
+												if (CompareReadings(compare, sValue) > 0)
 												{
 													meas.setValue(codes[iDescr],sValue);
 												}											
@@ -405,8 +405,6 @@ namespace Selvivo.Instruments
 		/// </summary>
 		protected internal virtual void setObject(ref Measurement meas, string values, string fieldSpecs)
 		{		
-			char[] token = values.ToCharArray(0, values.Length);
-			
 			string[] fieldspecstring = fieldSpecs.Split(';');
 			string[] specs = new string[] {"","","","", "","","","", "","","","", "",""};
 			fieldspecstring.CopyTo(specs,0);
