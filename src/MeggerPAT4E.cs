@@ -199,7 +199,7 @@ namespace Selvivo.Instruments
                     {
                         // Compares the key from offset 2 with the previous A line only. A repeated
                         // key is dropped only when it comes directly after the same key.
-                        if (measLines[(measLines.Length - 1)].Substring(2, measLines[(measLines.Length - 1)].IndexOf(",", 3)) == items[k].Substring(2, items[k].IndexOf(",", 3)))
+                        if (measLines[(measLines.Length - 1)].Substring(2, measLines[(measLines.Length - 1)].IndexOf(",", 3) - 2) == items[k].Substring(2, items[k].IndexOf(",", 3) - 2))
                         {
                             continue;
                         }
@@ -221,8 +221,8 @@ namespace Selvivo.Instruments
             int header2loc = -1;
             int header3loc = -1;
 
-            // Throws if no A line was received, because measLines is still null.
-            for (int k = 0; k < measLines.Length; k++)
+            // If no A line was received, measLines is still null and no measurement is built.
+            for (int k = 0; measLines != null && k < measLines.Length; k++)
             {
                 // Add new instrument measurement item
                 if (this.meas.Length == p)
