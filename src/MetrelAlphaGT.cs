@@ -259,9 +259,11 @@ namespace Selvivo.Instruments
                 // Init
 
                 GC.SuppressFinalize(port);
+                port.DataReceived -= new SerialDataReceivedEventHandler(port_DataReceived);
                 port.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
                 _downloadstate = DownloadState.Init;
                 _recordcount = null;
+                _currentrecord = 0;
                 // If no instrument has answered within 20 seconds, the Tick handler sets InitFail
                 // and the scan gives up. The timer is a Forms timer, so it only fires while
                 // messages are pumped.
