@@ -290,11 +290,11 @@ namespace Selvivo.Instruments
                     _measurements = ReceivedData.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = 0; i < _measurements.Length; i++)
                     {
-                        // meas is doubled whenever its length equals the record count, so every
-                        // index i always fits. For example, length 4 becomes 8.
-                        if (meas.Length == _measurements.Length)
+                        // meas is grown whenever it is shorter than the record count, to at least
+                        // double its length, so every index i always fits. For example, length 4 becomes 8.
+                        if (meas.Length < _measurements.Length)
                         {
-                            Measurement[] tempmeas = new Measurement[meas.Length * 2];
+                            Measurement[] tempmeas = new Measurement[Math.Max(meas.Length * 2, _measurements.Length)];
                             meas.CopyTo(tempmeas, 0);
                             meas = new Measurement[tempmeas.Length];
                             tempmeas.CopyTo(meas, 0);
