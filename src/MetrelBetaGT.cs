@@ -512,13 +512,17 @@ namespace Selvivo.Instruments
                     port.Close();
                 }
                 CleanUpPort();
-                if (rc)
+                // SearchDevice already raised the finished event unless it stopped on an interrupt.
+                if (IsInterrupted)
                 {
-                    onScanningDeviceFinished(new ScanningDeviceFinishedEventArgs(rc, portname, baud[speedcounter].ToString(), LastException));
-                }
-                else
-                {
-                    onScanningDeviceFinished(new ScanningDeviceFinishedEventArgs(rc, "", "", LastException));
+                    if (rc)
+                    {
+                        onScanningDeviceFinished(new ScanningDeviceFinishedEventArgs(rc, portname, baud[speedcounter].ToString(), LastException));
+                    }
+                    else
+                    {
+                        onScanningDeviceFinished(new ScanningDeviceFinishedEventArgs(rc, "", "", LastException));
+                    }
                 }
 
             }
@@ -697,8 +701,8 @@ namespace Selvivo.Instruments
                 LastException = ex;
                 rc = false;
             }
-            // Detect(portname) passes enableevents as true and also raises ScanningDeviceFinished
-            // in its own finally block, so listeners receive that event twice per call.
+            // Detect(portname) passes enableevents as true and raises ScanningDeviceFinished in its
+            // own finally block only when the search stopped on an interrupt.
             if (enableevents)
             {
                 if (rc)
