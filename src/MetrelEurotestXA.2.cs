@@ -165,7 +165,7 @@ namespace Selvivo.Instruments
         }
 
         /// <summary>
-        /// A fuse node uses type code "5". Its name field is written differently from the other
+        /// A fuse node uses type code "5". Its name field is written the same way as for the other
         /// node types.
         /// </summary>
         public class MetrelEuroTestXAFuseMeasurementDataItem : MeasurementDataItem
@@ -189,14 +189,13 @@ namespace Selvivo.Instruments
                         previous = ParentItem.Childs[ParentItem.Childs.IndexOf(this) - 1].ID;
                     }
                 }
-                // Unlike the other node types, the fuse name is written exactly as stored, with no
-                // 16-character cut and no fallback to the ID. A null Descr is formatted as an
-                // empty field, and a long one widens the record.
+                // As with the other node types, the fuse name is Descr cut to its first 16
+                // characters, with the ID used under the same limit when Descr is null or empty.
                 return string.Format("{0}\r{1}\r{2}\r{3}\r0{4}0000000000FFFFFFFFFFFFFFFFFFFF{5}{6}",
             this.ID,
             ParentItem != null && !ParentItem.IsSystemRoot ? ParentItem.ID : "FFFF",
             previous,
-            Descr,
+            ((Descr ?? "") == "" ? ((ID.Length > 16) ? ID.Substring(0, 16) : ID) : ((Descr.Length > 16) ? Descr.Substring(0, 16) : Descr)),
             "5",
             Environment.NewLine,
             Childs.GetXMLTag());
