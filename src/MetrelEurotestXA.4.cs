@@ -234,8 +234,8 @@ namespace Selvivo.Instruments
                 // Limits are formatted again from the original device unit into the final _unit,
                 // so they stay in the same unit as the value after a distribution override. This
                 // must run after the two blocks above, which decide _unit.
-                _lowerlimit = ReadInMeasurementValue.FormatValue(_lowerlimit, unit, _unit);
-                _upperlimit = ReadInMeasurementValue.FormatValue(_upperlimit, unit, _unit);
+                _lowerlimit = ReadInMeasurementValue.FormatValue(lowerlimit, unit, _unit, out _lowerlimitprefixchar);
+                _upperlimit = ReadInMeasurementValue.FormatValue(upperlimit, unit, _unit, out _upperlimitprefixchar);
             }
 
             /// <summary>
