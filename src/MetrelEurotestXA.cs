@@ -303,6 +303,7 @@ namespace Selvivo.Instruments
             catch (Exception ex)
             {
                 LastException = ex;
+                detected = false;
             }
             finally
             {
@@ -503,10 +504,10 @@ namespace Selvivo.Instruments
             finally
             {
                 CleanUpPort();
-                // Success needs both no state message and no exception; any early return that set
-                // a state message counts as a failed download, and DownloadComplete is always
-                // raised.
-                if (_eventArgs.StateMessage == "" && LastException == null)
+                // Success needs no state message, no exception and no interrupt; any early return
+                // that set a state message counts as a failed download, and DownloadComplete is
+                // always raised.
+                if (_eventArgs.StateMessage == "" && LastException == null && !this.IsInterrupted)
                 {
                     this.DownloadFinished = true;
                     this.DownloadSuccessFull = true;
