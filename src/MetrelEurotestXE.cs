@@ -462,9 +462,9 @@ namespace Selvivo.Instruments
                     {
                         _measurements[mi] = _measurements[mi].Substring(1, _measurements[mi].Length - 1);
                     }
-                    // Round-tripping through ASCII turns every character above 127 into '?', so
-                    // the two-byte numbers below only hold for header bytes in the 0 to 127 range.
-                    char[] chars = Encoding.ASCII.GetChars(Encoding.ASCII.GetBytes(_measurements[mi]));
+                    // The characters are turned back into the bytes the port received, so the
+                    // two-byte numbers below hold for header bytes in the 0 to 255 range.
+                    char[] chars = Encoding.Default.GetBytes(_measurements[mi]).Select(b => (char)b).ToArray();
 
                     //Get Location DataItem or create it
                     string currentlocation = "";
@@ -948,7 +948,7 @@ namespace Selvivo.Instruments
             /// <param name="data"></param>
             public void SetValues(string data)
             {
-                char[] chars = Encoding.ASCII.GetChars(Encoding.ASCII.GetBytes(data));
+                char[] chars = Encoding.Default.GetBytes(data).Select(b => (char)b).ToArray();
                 Instrument meter = null;
 
                 // Layout names come from the owning tree's instrument when there is one, otherwise
@@ -1119,9 +1119,9 @@ namespace Selvivo.Instruments
                         }
                     }
                 }
-                // The measurement-level pass state is always set to false here, so Passed always
-                // reports 2 for records built this way.
-                _passed = false;
+                // The record carries no measurement-level pass state, so it is left unknown and
+                // Passed reports 0 for records built this way.
+                _passed = null;
             }
 
             private bool ItemExists(int id)
