@@ -182,6 +182,7 @@ namespace Selvivo.Instruments
             {
                 _eventArgs.DownloadSuccessFull = false;
                 _eventArgs.StateMessage = "2107";
+                if (port != null) port.Close();
             }
             _eventArgs.MeasurementCount = Result;
             onProcessingComplete(_eventArgs);
