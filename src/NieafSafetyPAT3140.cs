@@ -627,9 +627,9 @@ namespace Selvivo.Instruments
                                 null,
                                 null,
                                 ""));
-                            // The 86 payload bytes plus 1 leave i on the block's last byte, so the
-                            // loop increment moves to the next tag.
-                            i = i + 86 + 1;
+                            // Advancing by the 86 payload bytes leaves i on the block's last byte,
+                            // so the loop increment moves to the next tag.
+                            i = i + 86;
                             break;
                         }
                     case "FD":
