@@ -81,11 +81,11 @@ namespace Selvivo.Instruments
                 response = response.Replace('\n', ' ').Trim();
                 var tmp = response.Split('\r');
                 this.DeviceInfo.DeviceResponse = response;
-                // The identification reply must hold at least three carriage-return separated
-                // lines; tmp[1] and tmp[2] are indexed without a length check.
+                // The identification reply normally holds three carriage-return separated lines;
+                // missing lines leave the matching fields empty.
                 this.DeviceInfo.DeviceName = tmp[0];
-                this.DeviceInfo.DeviceName += tmp[1];
-                this.DeviceInfo.DeviceSerialNo = tmp[2].Replace("Serial Nr.", "").Trim();
+                this.DeviceInfo.DeviceName += tmp.Length > 1 ? tmp[1] : "";
+                this.DeviceInfo.DeviceSerialNo = tmp.Length > 2 ? tmp[2].Replace("Serial Nr.", "").Trim() : "";
                 this.DeviceInfo.DevicePortNo = port.PortName;
                 this.DeviceInfo.DeviceBrand = "NIEAF SMITT";
                 this.DeviceInfo.DeviceType = DeviceType;
