@@ -263,6 +263,7 @@ namespace Selvivo.Instruments
                     while (totalOffset + varOffset < (768 + blockSize + value))
                     {
 
+                        long groupStart = varOffset;
                         noOfValues = InstrumentProtocol.Dec2Bin(Convert.ToInt32(_receiveBuff[totalOffset + varOffset - 1], 16));
 
                         binNoOfVals = "";
@@ -388,6 +389,10 @@ namespace Selvivo.Instruments
                         // The note bytes are skipped after every group, including group types not
                         // handled above, so the next descriptor stays aligned.
                         varOffset = varOffset + noOfValues[3] * 8 + noOfValues[2] * 4 + noOfValues[1] * 2 + noOfValues[0];
+                        if (varOffset == groupStart)
+                        {
+                            break;
+                        }
 
                     }
 
