@@ -1831,7 +1831,9 @@ namespace Selvivo.Instruments
                 returnValue = false;
             }
             catch
-            { }
+            {
+                returnValue = false;
+            }
             finally
             {
                 this.IsBusy = false;

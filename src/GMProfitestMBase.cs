@@ -141,7 +141,7 @@ namespace Selvivo.Instruments
 
 			catch
 			{
-
+				result = false;
 			}
 			finally
 			{

@@ -220,6 +220,7 @@ namespace Selvivo.Instruments
             }
             catch
             {
+                _result = false;
             }
             finally
             {

@@ -469,12 +469,12 @@ namespace Selvivo.Instruments
             catch (Exception ex)
             {
                 LastException = ex;
+                rc = false;
             }
             finally
             {
                 IsBusy = false;
             }
-            // The path reaches rc only after an exception, where rc is still true.
             return rc;
         }
 

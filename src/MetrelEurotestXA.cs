@@ -135,7 +135,7 @@ namespace Selvivo.Instruments
                 this.ResetInterrupt();
                 this.IsBusy = true;
                 string[] portnames = Instrument.GetPortNames();
-                // Any exception during scanning is swallowed and the method then returns result.
+                // Any exception during scanning is swallowed and the method then returns false.
                 if (portnames == null)
                 {
                     return false;
@@ -163,6 +163,7 @@ namespace Selvivo.Instruments
             }
             catch
             {
+                result = false;
             }
             finally
             {

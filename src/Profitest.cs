@@ -113,6 +113,7 @@ namespace Selvivo.Instruments
             catch (Exception ex)
             {
                 this.LastException = ex;
+                retVal = false;
             }
             finally
             {

@@ -184,6 +184,7 @@ namespace Selvivo.Instruments
             }
             catch
             {
+                retVal = false;
             }
             finally
             {
