@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Windows.Forms;
 
 namespace Selvivo.Instruments
@@ -35,15 +36,14 @@ namespace Selvivo.Instruments
         #region publics
         public override string GetXMLTag()
         {
-            // Values are wrapped in quotes without escaping, so a quote in ID, Descr or a property
-            // value breaks the attribute; dbno is always written empty.
+            // Values are escaped and wrapped in quotes; dbno is always written empty.
             return string.Format("<RCD dbno={0} id={1} txt={2} nominalcurrent={3} nominalfaultcurrent={4} type={5} characteristic={6}>{7}{8}</RCD>{9}", "\"\"",
-                "\"" + this.ID + "\"",
-                "\"" + this.Descr + "\"",
-                "\"" + this.Properties[0].Value + "\"",
-                "\"" + this.Properties[1].Value + "\"",
-                "\"" + this.Properties[2].Value + "\"",
-                "\"" + this.Properties[3].Value + "\"",
+                "\"" + SecurityElement.Escape(this.ID) + "\"",
+                "\"" + SecurityElement.Escape(this.Descr) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[0].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[1].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[2].Value) + "\"",
+                "\"" + SecurityElement.Escape(this.Properties[3].Value) + "\"",
                 Environment.NewLine,
                 this.Childs.GetXMLTag(),
                 Environment.NewLine);
