@@ -697,10 +697,10 @@ namespace Selvivo.Instruments
 
             try
             {
+                newvalue = value ?? "";
+
                 int currentunitexponent = DetermineExponent(currentUnit);
                 int requiredunitexponent = DetermineExponent(requiredUnit);
-
-                newvalue = value;
 
                 // Normalises the decimal point to the culture separator before TryParse and
                 // StringParser.ParseDouble see the value.
@@ -709,7 +709,7 @@ namespace Selvivo.Instruments
                 // A second prefix strip, for callers that do not go through the prefixchar
                 // overload. If the method fails later, the original text is returned with its
                 // prefix.
-                if (!char.IsNumber(value.Substring(0, 1).ToCharArray()[0]))
+                if (!char.IsNumber(value.Substring(0, 1).ToCharArray()[0]) && value.Substring(0, 1) != "-")
                 {
                     value = value.Substring(1);
                 }
@@ -754,8 +754,8 @@ namespace Selvivo.Instruments
                     else if (double.TryParse(value.Substring(0, value.Length - 4), out doublevalue))
                     {
                         // Unlike the branch above, this uses currentunitexponent -
-                        // requiredunitexponent and ignores currentexponent.
-                        doublevalue = (doublevalue * Math.Pow(10, (currentunitexponent - requiredunitexponent)));
+                        // requiredunitexponent plus currentexponent.
+                        doublevalue = (doublevalue * Math.Pow(10, (currentunitexponent - requiredunitexponent + currentexponent)));
                         newvalue = doublevalue.ToString().Replace(".", StringParser.NumberDecimalSeparator);
                     }
                 }
