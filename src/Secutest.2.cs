@@ -100,6 +100,7 @@ namespace Selvivo.Instruments
             catch (Exception ex)
             {
                 this.LastException = ex;
+                retVal = false;
             }
             finally
             {
@@ -493,7 +494,9 @@ namespace Selvivo.Instruments
                         {
                             data[1] = data[1].Substring(0, data[1].Length - 1);
                         }
-                        data[1] = data[1].Replace(abortString, "");
+                        int abortPos = data[1].IndexOf(abortString, StringComparison.Ordinal);
+                        if (abortPos > -1)
+                            data[1] = data[1].Remove(abortPos, abortString.Length);
 
                         data[2] = data[2].Replace(readData[2], "");
                         data[2] = data[2].Replace(Terminator.Cr.ToString(), "");
@@ -502,7 +505,9 @@ namespace Selvivo.Instruments
                         {
                             data[2] = data[2].Substring(0, data[2].Length - 1);
                         }
-                        data[2] = data[2].Replace(abortString, "");
+                        abortPos = data[2].IndexOf(abortString, StringComparison.Ordinal);
+                        if (abortPos > -1)
+                            data[2] = data[2].Remove(abortPos, abortString.Length);
                         // The date and time are the PC's, not the tester's, written unpadded as
                         // d.M.yyyy;H:m. The trailing empty fields and "$" complete the record
                         // layout that ProcessDataRow splits.
@@ -625,7 +630,7 @@ namespace Selvivo.Instruments
             }
 
             string[] writeData = { "MEM!\r" };
-            if (this.initialisePort(this.DeviceInfo.DevicePortNo, "9600", Handshake.XOnXOff, Parity.None, 8, StopBits.One, 0))
+            if (this.initialisePort(portname, "9600", Handshake.XOnXOff, Parity.None, 8, StopBits.One, 0))
             {
                 string data = this.getInstrumentValue(writeData, Terminator.Cr.ToString(), false, this.reactiontime, this.timeouttime, false);
                 // ".Nx" contains ".N", so it must be tested before the ".N" check below.
