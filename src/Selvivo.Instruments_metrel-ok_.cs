@@ -86,8 +86,8 @@ namespace Selvivo.Instruments
             {
                 // A first record with more than 20 NUL-separated fields after its first five
                 // characters marks the single-line layout. Anything else is parsed as a multi-line
-                // layout. A first line shorter than five characters makes Substring throw.
-                if (_measurements[0].Substring(5).Split(new string[] { "\0" }, System.StringSplitOptions.None).Length > 20)
+                // layout. A first line shorter than five characters is parsed as a multi-line layout.
+                if (_measurements[0].Length >= 5 && _measurements[0].Substring(5).Split(new string[] { "\0" }, System.StringSplitOptions.None).Length > 20)
                 {
                     meas = new Measurement[_measurements.Length];
                     for (int i = 0; i < _measurements.Length; i++)
