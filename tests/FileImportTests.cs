@@ -168,6 +168,7 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("Class I", Q(m1, "Classification").Value);
             Assert.Equal("APP-0312", Field(m2, "1"));
             Assert.Equal("Fail", Q(m2, "Visual check").Value);
+            Assert.Equal(new[] { Measurement.Results.Pass, Measurement.Results.Fail }, new[] { m1.Result, m2.Result });
             Assert.Equal("0.08 mA", Q(m2, "Touch current ").Value + " " + Q(m2, "Touch current ").Unit);
             Assert.Equal("isolatie laag", Q(m2, "Note").Value);
         }

@@ -114,7 +114,7 @@ namespace Selvivo.Instruments.Tests
             int start = received.IndexOf("XML:SET:DATABASE\n") + "XML:SET:DATABASE\n".Length;
             var sent = new XmlDocument();
             sent.LoadXml(received.Substring(start, received.IndexOf("XML:GET:LINES\n") - start));
-            Assert.Equal("Sports Hall", sent.SelectSingleNode("/PROFITEST_M/DATABASE/CUSTOMER/@txt").Value);
+            Assert.Equal("Sports & Play Hall", sent.SelectSingleNode("/PROFITEST_M/DATABASE/CUSTOMER/@txt").Value);
             Assert.Equal("1.5", sent.SelectSingleNode("//ELECTRICALEQUIPMENT[@id='E5']/@crosssection").Value);
         }
 

@@ -118,8 +118,10 @@ namespace Selvivo.Instruments.Tests
             IMeasurementDataItem root = driver.MeasuredDataItems[0];
             Assert.Equal("EUROTESTXE", root.ID);
             IMeasurementDataItem distribution = Child(Child(Child(root, ""), "2"), "1");
-            Assert.Equal(new[] { "5", "6" }, distribution.Childs.Select(c => c.ID));
-            IReadInMeasurement insulation = Child(distribution, "5").Measurements.Single(), shortCircuit = Child(distribution, "6").Measurements.Single();
+            Assert.Equal(new[] { "5", "134" }, distribution.Childs.Select(c => c.ID));
+            IReadInMeasurement insulation = Child(distribution, "5").Measurements.Single(), shortCircuit = Child(distribution, "134").Measurements.Single();
+            // The records carry no pass state of their own.
+            Assert.Equal(new[] { 0, 0 }, new[] { insulation.Passed, shortCircuit.Passed });
             Assert.Equal(new[] { "310.5 MOhm", "500 V" }, insulation.Values.Select(v => v.Value + " " + v.Unit));
             Assert.Equal(new[] { "0.38 Ohm", "605 A", "1.5 Ohm" }, shortCircuit.Values.Select(v => v.Value + " " + v.Unit));
         }

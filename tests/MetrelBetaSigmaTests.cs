@@ -29,13 +29,13 @@ namespace Selvivo.Instruments.Tests
         {
             var driver = Driver(model);
             var rates = new List<string>();
-            ScanningDeviceFinishedEventArgs found = null;
+            var found = new List<ScanningDeviceFinishedEventArgs>();
             driver.ScanningDevice += (s, e) => rates.Add(e.BaudRate);
-            driver.ScanningDeviceFinished += (s, e) => found = found ?? e;
+            driver.ScanningDeviceFinished += (s, e) => found.Add(e);
             using (var line = new TesterLine("metrel-" + model.ToLower() + "-38400.txt"))
                 Assert.True(driver.Detect(line.Port));
             Assert.Equal(new[] { "115200", "38400" }, rates);
-            Assert.Equal("38400", found.BaudRate);
+            Assert.Equal("38400", found.Single().BaudRate);
             Assert.Equal(serial, driver.DeviceInfo.DeviceSerialNo);
             // ToString prints the type the tester reported.
             Assert.Equal(model, driver.ToString().Split('\r')[2]);

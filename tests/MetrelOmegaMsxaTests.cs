@@ -63,6 +63,8 @@ namespace Selvivo.Instruments.Tests
             Measurement first = driver.Measurements[0], second = driver.Measurements[1];
             Assert.Equal(new object[] { 1, "09:41", "14-02-2023", "Plug renewed", "0.08", ">299", "Yes" },
                 new object[] { first.Result, first.Time, first.Date, first.Note, Value(first, 802), Value(first, 803), Value(first, 801) });
+            var device = (MeasurementObject02)first.Object;
+            Assert.Equal(new[] { "PAT-0101", "Bosch", "TWK 3A", Value(first, 821) }, new[] { device.ObjectID, device.ObjectBrand, device.ObjectType, device.Testcode });
             // From the test code K...: VT and PT enabled (846, 847), 230 V (848), earth bond single (853).
             Assert.Equal(new[] { "Yes", "Yes", "230", "Single" }, new[] { 846, 847, 848, 853 }.Select(c => Value(first, c)));
             Assert.Equal(new object[] { 2, "0.42", "No" }, new object[] { second.Result, Value(second, 803), Value(second, 801) });

@@ -188,6 +188,7 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("08/09/2018", m1.Date);
             Assert.Equal("10A", V(m1, 110));
             Assert.Equal("0.14", V(m1, 112));
+            Assert.Equal("9.8", V(m1, 113));
             Assert.Equal("PRINTERHAL", V(m1, 475));
             Assert.Equal(0, m2.Result);
             Assert.Equal("1.5", V(m2, 111));
