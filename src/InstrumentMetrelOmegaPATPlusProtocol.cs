@@ -328,7 +328,7 @@ namespace Selvivo.Instruments
                 }
             }
 
-            //FB-1003 Add new logic for multiple test data
+            //Add the values for the test code
             valuecount = CreateMeasurementValuesForTestCode(ref meas, valuecount, values[7 + startLV].ToString());
 
             // ValueCount is stored as the index of the last filled slot, not the number of slots.
@@ -406,7 +406,7 @@ namespace Selvivo.Instruments
         }
 
 
-        #region FB-1003 Refactor Porcess()
+        #region Test code values
 
         /// <summary>
         /// Create MeasurementValues for a given Testcode.
