@@ -708,9 +708,9 @@ namespace Selvivo.Instruments
                 }
                 this.meas[MeasCount] = new Measurement(objectType);
                 EndPos = data.IndexOf("$", BeginPos + 1);
-                // A record runs up to its '$' plus the 3 characters after it, and the next one
-                // starts 4 characters past that '$'. With '$' at index 40, the record is
-                // characters 0 to 43 and the next begins at 44.
+                // A record runs up to its '$' plus the two checksum characters after it, and the
+                // next one starts 4 characters past that '$', after the CR. With '$' at index 40,
+                // the record is characters 0 to 42 and the next begins at 44.
                 this.meas[MeasCount].Data = data.Substring(BeginPos == 0 ? 0 : BeginPos + 3, EndPos + 3 - (BeginPos == 0 ? 0 : BeginPos + 3));
                 // Process every Measurementrow
                 this.ProcessDataRow(MeasCount, fieldSpecs);
