@@ -986,7 +986,6 @@ namespace Selvivo.Instruments
                                         meas.Values.Add(new MeasurementValue("R_LPE", parts[8], "Ohm"));
                                         meas.Values.Add(new MeasurementValue("Um_LN", parts[9], "V"));
                                         meas.Values.Add(new MeasurementValue("Um_LPE", parts[10], "V"));
-                                        meas.Values.Add(new MeasurementValue("Um_NPE", parts[11], "V"));
                                         break;
                                 }
                                 break;
@@ -1002,7 +1001,7 @@ namespace Selvivo.Instruments
                                 meas.Values.Add(new MeasurementValue("R_LPE", parts[5], "Ohm"));
                                 meas.Values.Add(new MeasurementValue("Um_LPE", parts[6], "V"));
                                 meas.Values.Add(new MeasurementValue("R_NPE", parts[7], "Ohm"));
-                                meas.Values.Add(new MeasurementValue("R_NPE", parts[8], "Ohm"));
+                                meas.Values.Add(new MeasurementValue("Um_NPE", parts[8], "V"));
                                 break;
                         }
                         break;

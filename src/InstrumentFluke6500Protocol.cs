@@ -403,7 +403,7 @@ namespace Selvivo.Instruments
             }
             else { unit = "A"; }
             var txtVal = RemoveNulls(tokens[62]).Replace("mA", "").Replace("A", "").Trim();
-            val = new MeasurementValue(null, Messages.Fluke6500_IEC_FunctionTest, txtVal, unit, null, null, Messages.Fluke6500_Group_MeasurementValues);
+            val = new MeasurementValue(null, Messages.Fluke6500_Iea, txtVal, unit, null, null, Messages.Fluke6500_Group_MeasurementValues);
             values.Add(val);
 
          }
@@ -412,7 +412,7 @@ namespace Selvivo.Instruments
          if (!string.IsNullOrWhiteSpace(tokens[64]))
          {
             var txtVal = RemoveNulls(tokens[64]).Trim();
-            val = new MeasurementValue(null, Messages.Fluke6500_IEC_ProtectiveConductorTest, txtVal, "", null, null, Messages.Fluke6500_Group_MeasurementValues);
+            val = new MeasurementValue(null, Messages.Fluke6500_IEC_FunctionTest, txtVal, "", null, null, Messages.Fluke6500_Group_MeasurementValues);
             values.Add(val);
             if (txtVal.ToLower().StartsWith("f")) { meas.Result = Measurement.Results.Fail; }
 
@@ -422,7 +422,7 @@ namespace Selvivo.Instruments
          if (!string.IsNullOrWhiteSpace(tokens[66]))
          {
             var txtVal = RemoveNulls(tokens[66]).Trim();
-            val = new MeasurementValue(null, Messages.Fluke6500_IEC_InsulationTest, txtVal, "", null, null, Messages.Fluke6500_Group_MeasurementValues);
+            val = new MeasurementValue(null, Messages.Fluke6500_IEC_ProtectiveConductorTest, txtVal, "", null, null, Messages.Fluke6500_Group_MeasurementValues);
             values.Add(val);
             if (txtVal.ToLower().StartsWith("f")) { meas.Result = Measurement.Results.Fail; }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Selvivo.Instruments;
 using System.Windows.Forms;
 using System.ComponentModel;
@@ -1204,8 +1205,8 @@ namespace Selvivo.Instruments
         #region ====================== Download
         /// <summary>
         /// Reads the whole file at once. The first line is the header and every later line is one
-        /// record. Every field is split on commas and stripped of surrounding quotes before it is
-        /// matched against the known columns.
+        /// record. Every line is split on the commas outside quotes, and every field is stripped of
+        /// its surrounding quotes before it is matched against the known columns.
         /// </summary>
         public void DownloadFile(string filename)
         {
@@ -1223,8 +1224,7 @@ namespace Selvivo.Instruments
             if (lines != null && lines.Length > 0)
                 // Could be columnnames so we build a reference object, containing everything
                 // BUT the values
-                columnnames = lines[0].Split(new string[] { "," },
-                                             StringSplitOptions.None).ToList();
+                columnnames = Regex.Split(lines[0], ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)").ToList();
             else
             {
                 // With an empty file there are no headers, and the row loop below does not run
@@ -1243,12 +1243,11 @@ namespace Selvivo.Instruments
             for (int i = 1; i < lines.Length; i++)
             {
                 #region =========== Parse lines
-                // An exception on any row ends the whole loop. Rows already parsed are kept, and
-                // later rows are not read.
+                // A row that throws is counted in MeasurementReject and skipped; the rows after it
+                // are still read.
                 try
                 {
-                    values = lines[i].Split(new string[] { "," },
-                                            StringSplitOptions.None).ToList();
+                    values = Regex.Split(lines[i], ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)").ToList();
                     for (int j = 0; j < values.Count; j++)
                         values[j] = RemoveQuotationMarks(values[j]);
 
@@ -1259,7 +1258,7 @@ namespace Selvivo.Instruments
                 }
                 catch
                 {
-                    break;
+                    MeasurementReject++;
                 }
                 #endregion
             }
@@ -1270,8 +1269,8 @@ namespace Selvivo.Instruments
             #endregion
             #endregion
 
-            // The download is reported as successful once the loop ends, even when it stopped
-            // early on a failing row.
+            // The download is reported as successful once the loop ends; rows that failed are
+            // counted in MeasurementReject.
             _eventArgs.DownloadSuccessFull = true;
 
             _eventArgs.Length = measurementcount;
@@ -1295,8 +1294,8 @@ namespace Selvivo.Instruments
         /// <summary>
         /// Builds one measurement from a data row. Values are paired with headers by position, so
         /// value i belongs to header i. A row with more values than headers makes columnnames[i]
-        /// throw. That exception reaches the catch in DownloadFile, which stops reading at that
-        /// row.
+        /// throw. That exception reaches the catch in DownloadFile, which counts the row as
+        /// rejected and reads on.
         /// </summary>
         private Measurement ProcessMeasurement(List<string> columnnames, List<string> values)
         {

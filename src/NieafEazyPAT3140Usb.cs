@@ -83,8 +83,8 @@ namespace Selvivo.Instruments {
             for(int line=1; line < lines.Length; line++)
             {
 
-                // The first row that throws ends the import. Rows before it are kept, and rows
-                // after it are not read.
+                // A row that throws is counted in MeasurementReject and skipped; the rows after it
+                // are still read.
                 try {
                     values = lines[line].Split(new string[] { ";" }, StringSplitOptions.None).ToList<string>();
                     // totalcount only advances after a row parses, so measurements occupy indices
@@ -95,14 +95,14 @@ namespace Selvivo.Instruments {
                     totalcount++;
                 }
                 catch {
-                    break;
+                    MeasurementReject++;
                 }
 
 
             }
 
-            // The count reflects rows parsed before any failure. The event below still reports
-            // success in both cases.
+            // The count reflects the rows that parsed; rows that failed are counted in
+            // MeasurementReject, and the event below reports success.
             this.MeasurementCount = totalcount;
 
             this._eventArgs.DownloadSuccessFull = true;
@@ -148,8 +148,8 @@ namespace Selvivo.Instruments {
                     // Blank cells are skipped entirely.
                     if(!string.IsNullOrWhiteSpace(values[j]))
                     {
-                        // A row with more cells than the header throws here, which stops the
-                        // import in DownloadFile.
+                        // A row with more cells than the header throws here, and DownloadFile
+                        // counts the row as rejected.
                         column = Columns.FindColumn(columnnames[j]);
 
                         if(column != null)

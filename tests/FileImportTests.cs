@@ -116,7 +116,8 @@ namespace Selvivo.Instruments.Tests
             var driver = new NieafEazyPAT3140Usb();
             InstrumentEventArgs state = Import(driver, TesterLine.Data("imports-eazypat3140usb.csv"));
             Assert.True(state.DownloadSuccessFull);
-            Assert.Equal(3, state.MeasurementCount);
+            // The second row has one cell more than the header: it is rejected and the rows after it are read.
+            Assert.Equal(new[] { 3, 1 }, new[] { state.MeasurementCount, driver.MeasurementReject });
             Measurement m1 = driver.Measurements[0], m2 = driver.Measurements[1];
             Assert.Equal("T-0101", ((MeasurementObject02)m1.Object).ObjectID);
             Assert.Equal("T-0101", Field(m1, "1"));
@@ -151,7 +152,8 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("OF-204", ((MeasurementObject02)m2.Object).ObjectID);
             Assert.Equal((int)Measurement.ResultTypes.Failed, m2.Result);
             Assert.Equal("Failed", Q(m2, "Visual Plug P/F").Value);
-            Assert.Equal("cracked case", m2.Note);
+            // A quoted note with a comma stays one field.
+            Assert.Equal("cracked case, loose plug", m2.Note);
         }
 
         [Fact]
@@ -166,6 +168,7 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("0.12 Ohm", Q(m1, "Rpe ").Value + " " + Q(m1, "Rpe ").Unit);
             Assert.Equal(">299 Mega Ohm", Q(m1, "Insulation resistance ").Value + " " + Q(m1, "Insulation resistance ").Unit);
             Assert.Equal("Class I", Q(m1, "Classification").Value);
+            Assert.Equal(new[] { "0.35 mA", "Pass", "Pass" }, new[] { Q(m1, "Protective conductor current").Value + " " + Q(m1, "Protective conductor current").Unit, Q(m1, "IEC lead function test").Value, Q(m1, "IEC lead protective conductor test").Value });
             Assert.Equal("APP-0312", Field(m2, "1"));
             Assert.Equal("Fail", Q(m2, "Visual check").Value);
             Assert.Equal(new[] { Measurement.Results.Pass, Measurement.Results.Fail }, new[] { m1.Result, m2.Result });
@@ -216,6 +219,9 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal(new DateTime(2024, 3, 3, 9, 5, 0), list[1].Date);
             string nl = Environment.NewLine;
             Assert.StartsWith("Groep 1" + nl + "\tContinuity" + nl + "\t\tType\t200mA" + nl + "\t\tLimit\t2\tOhm" + nl + "\t\tR\t0.35\tOhm" + nl, list[0].Measurement);
+            // Heating elements: field 8 is the N-PE test voltage; the LN/LPE pair has four values.
+            Assert.Contains(nl + "\t\tR_NPE\t350000\tOhm" + nl + "\t\tUm_NPE\t498\tV" + nl, list[0].Measurement);
+            Assert.EndsWith("\t\tR_LPE\t420000\tOhm" + nl + "\t\tUm_LN\t501\tV" + nl + "\t\tUm_LPE\t502\tV" + nl, list[0].Measurement);
             Assert.EndsWith("\tInsulation" + nl + "\t\tType\tLN" + nl + "\t\tUiso\t500\tV" + nl + "\t\tLimit\t1000000\tOhm" + nl + "\t\tR_LN\t480000\tOhm" + nl + "\t\tUm_LN\t505\tV" + nl, list[1].Measurement);
         }
 
