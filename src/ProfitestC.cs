@@ -229,7 +229,7 @@ namespace Selvivo.Instruments
 					meas[c] = new Measurement(objectType);
 					onProcessingData(new InstrumentEventArgs(0, c, meas[c]));
 					// no of bytes for the station
-					long totalBytes = Convert.ToInt32(_receiveBuff[0x400 + myIndex + 1] + _receiveBuff[0x400 + myIndex + 2], 16);
+					long totalBytes = Convert.ToInt32(_receiveBuff[0x400 + myIndex + 1] + _receiveBuff[0x400 + myIndex + 2].PadLeft(2, '0'), 16);
 					string values = "";
 					// Record bytes 4 to 17 hold the 14 identity characters that setObject later
 					// spreads over the object fields.
@@ -404,9 +404,9 @@ namespace Selvivo.Instruments
 						//  E_Visual measurement           ===================================== 
 						if (headerValueRep == "0100")
 						{
-							if (meas[c].Values.Length < (e + 3))
+							if (meas[c].Values.Length < (e + 4))
 							{
-								MeasurementValue[] valueOld6 = new MeasurementValue[meas[c].Values.Length + 3];
+								MeasurementValue[] valueOld6 = new MeasurementValue[meas[c].Values.Length + 4];
 								meas[c].Values.CopyTo(valueOld6, 0);
 								meas[c].Values = new MeasurementValue[valueOld6.Length];
 								valueOld6.CopyTo(meas[c].Values, 0);
@@ -653,9 +653,9 @@ namespace Selvivo.Instruments
 						//  E_U_OFF measurement           =========================== 
 						if (headerValueRep == "1101")
 						{
-							if (meas[c].Values.Length < (e + 2))
+							if (meas[c].Values.Length < (e + 3))
 							{
-								MeasurementValue[] valueOld15 = new MeasurementValue[meas[c].Values.Length + 2];
+								MeasurementValue[] valueOld15 = new MeasurementValue[meas[c].Values.Length + 3];
 								meas[c].Values.CopyTo(valueOld15, 0);
 								meas[c].Values = new MeasurementValue[valueOld15.Length];
 								valueOld15.CopyTo(meas[c].Values, 0);
@@ -1032,15 +1032,15 @@ namespace Selvivo.Instruments
 		/// </summary>
 		private void storeMeasurementValue(long totalOffset, int noOfMeasurements, string[] codeNo, int measCount, ref int valueCount)
 		{
-			bool max = true;
-			// Codes starting at 414 keep the smallest reading across repeated records; all other
-			// codes keep the largest.
-			if ((codeNo[0] == "414"))
-			{
-				max = false;
-			}
 			for (int i = 0; i <= (3 * (noOfMeasurements - 1)); i += 3)
 			{
+				bool max = true;
+				// Codes 414 to 417 keep the smallest reading across repeated records; all other
+				// codes keep the largest.
+				if (int.Parse(codeNo[i / 3]) >= 414 && int.Parse(codeNo[i / 3]) <= 417)
+				{
+					max = false;
+				}
 				if ((_receiveBuff[totalOffset + i].ToUpper() != "2D"))
 				{
 					double tempValue = decodeValue(totalOffset + i);
@@ -1230,9 +1230,9 @@ namespace Selvivo.Instruments
 				}
 				((PelsalioPort)sender).Write(_inBuff);
 				_bitsSend = _bitsSend + 1;
-				// The checksum covers only bytes 0 to 28158; the byte count check comes after the
+				// The checksum covers bytes 0 to 28158; the byte count check comes after the
 				// increment, so the byte that makes the count 28159 is still summed.
-				if ((_bitsSend < 28159))
+				if ((_bitsSend <= 28159))
 				{
 					_checkSum = _checkSum + Strings.Asc(_inBuff);
 				}

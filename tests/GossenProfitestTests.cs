@@ -71,7 +71,7 @@ namespace Selvivo.Instruments.Tests
         {
             var driver = new ProfitestC();
             Assert.True(driver.ProcessDownloadedData(Measurement.ObjectTypes.FM_Device, File.ReadAllText(TesterLine.Data("gm2-profitestc.txt")), "12;34"));
-            Assert.Equal(2, driver.MeasurementCount);
+            Assert.Equal(3, driver.MeasurementCount);
             Measurement m1 = driver.Measurements[0], m2 = driver.Measurements[1];
             Assert.Equal("ROOM", m1.Note);
             Assert.Equal("14-5-2024", m1.Date);
@@ -91,6 +91,12 @@ namespace Selvivo.Instruments.Tests
             // An 'S' test at setting 25 and an E_R test at setting 500 pick their codes by the setting.
             Assert.Equal(new[] { "S", "1.2", "3.5", "0.28", "1.5", "22", "" },
                 new[] { V(m2, 404), V(m2, 407), V(m2, 411), V(m2, 415), V(m2, 427), V(m2, 428), V(m2, 432) });
+            // Station 3 is 0x10E bytes long; a U_OFF and a visual block with notes come first, then
+            // 14 E_Test blocks, of which 414 keeps the smallest reading and 410 the largest.
+            Measurement m3 = driver.Measurements[2];
+            Assert.Equal("CELL", m3.Note);
+            Assert.Equal(new[] { "23", "0.5", "OK", "1", "VI", "1.5", "0.19" },
+                new[] { V(m3, 443), V(m3, 444), V(m3, 460), V(m3, 418), V(m3, 452), V(m3, 410), V(m3, 414) });
         }
 
         [Fact]
