@@ -953,8 +953,8 @@ namespace Selvivo.Instruments
                     Values.Add(value);
 
                     //Code number
-                    value = new CAReadInMeasurementValue(this, 591, measuringdevice.GetLayOutItem(591), (GetNumber(splitarray[11]) + GetNumber(splitarray[12]) + GetNumber(splitarray[13]) + GetNumber(splitarray[14])).ToString());
-                    value.Value = (GetNumber(splitarray[11]) + GetNumber(splitarray[12]) + GetNumber(splitarray[13]) + GetNumber(splitarray[14])).ToString();
+                    value = new CAReadInMeasurementValue(this, 591, measuringdevice.GetLayOutItem(591), GetNumber(splitarray[11] + splitarray[12] + splitarray[13] + splitarray[14]).ToString());
+                    value.Value = GetNumber(splitarray[11] + splitarray[12] + splitarray[13] + splitarray[14]).ToString();
                     Values.Add(value);
 
                     //Circuit impedance	
@@ -2524,8 +2524,8 @@ namespace Selvivo.Instruments
         {
             try
             {
-                // Unparsable or out-of-range input returns 0 rather than throwing, so the
-                // code-number sum treats bad cells as 0.
+                // Unparsable or out-of-range input returns 0 rather than throwing, so a code
+                // number with a bad cell is 0.
                 return System.Convert.ToInt32(hexstring, 16);
             }
             catch

@@ -162,9 +162,9 @@ namespace Selvivo.Instruments
 
             meas.Values[valuecnt] = new MeasurementValue();
             meas.Values[valuecnt].Code = 591; //"CA6115: Meas.No. 11-14";
-            // The four bytes are added together, not combined by position. For example, 00 00 01
-            // 2C gives 0 + 0 + 1 + 44 = 45. A byte that is not valid hex counts as 0.
-            int val = GetNumber(dataArr[11]) + GetNumber(dataArr[12]) + GetNumber(dataArr[13]) + GetNumber(dataArr[14]);
+            // The four bytes are one number, most significant byte first. For example, 00 00 01 2C
+            // gives 300. Bytes that are not valid hex give 0.
+            int val = GetNumber(dataArr[11] + dataArr[12] + dataArr[13] + dataArr[14]);
             meas.Values[valuecnt].Value = val.ToString();
             valuecnt++;
 

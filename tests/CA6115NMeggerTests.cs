@@ -64,8 +64,8 @@ namespace Selvivo.Instruments.Tests
             Assert.True(processed.DownloadSuccessFull);
             var distribution = driver.MeasuredDataItems.OfType<CA6115N.CADistributionMeasurementDataItem>().Single();
             Assert.IsType<CA6115N.CACustomerMeasurementDataItem>(distribution.ParentItem.ParentItem);
-            Assert.Equal(new[] { "21", "7" }, distribution.Childs.Select(g => g.ID));
-            Assert.Equal("0.5", Value(Group(driver, "21"), 592).Value);
+            Assert.Equal(new[] { "300", "7" }, distribution.Childs.Select(g => g.ID));
+            Assert.Equal("0.5", Value(Group(driver, "300"), 592).Value);
             Assert.Equal("0.25", Value(Group(driver, "7"), 592).Value);
         }
 
@@ -74,7 +74,7 @@ namespace Selvivo.Instruments.Tests
         {
             var driver = new CA6115N();
             Assert.True(driver.ProcessDownloadedData(File.ReadAllText(TesterLine.Data("ca-ca6115n.txt"))));
-            CA6115N.CAReadInMeasurement m1 = Group(driver, "21"), m2 = Group(driver, "7");
+            CA6115N.CAReadInMeasurement m1 = Group(driver, "300"), m2 = Group(driver, "7");
             Assert.Equal(new System.DateTime(2023, 11, 8, 14, 5, 9), m1.Testdate);
             // Function 9: frequency as item 834, Z as 832; insulation in MOhm, residual current in mA.
             Assert.Equal("50", Value(m1, 834).Value);
@@ -92,7 +92,7 @@ namespace Selvivo.Instruments.Tests
         }
 
         [Theory]
-        [InlineData("21", "0")]
+        [InlineData("300", "0")]
         [InlineData("7", "5")]
         public void CA6115NValueMatchingNoCaseKeepsItsRawText(string code, string currentMode)
         {
