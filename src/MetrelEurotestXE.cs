@@ -1450,11 +1450,8 @@ namespace Selvivo.Instruments
                             Value = ReadInMeasurementValue.FormatValue(_value, Unit, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal, out _unit);
                             break;
                         case 25:
-                            _useasdistributionvalue = MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal;
-                            _useasdistributiongroupvalue = MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal;
-                            // Function 25 here is formatted as the internal-impedance
-                            // short-circuit current but is still assigned to the plain Zinternal
-                            // field, not the _Ik one.
+                            _useasdistributionvalue = MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal_Ik;
+                            _useasdistributiongroupvalue = MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal_Ik;
                             Value = ReadInMeasurementValue.FormatValue(_value, Unit, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal_Ik, out _unit);
                             break;
                     }

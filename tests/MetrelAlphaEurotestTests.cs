@@ -135,6 +135,10 @@ namespace Selvivo.Instruments.Tests
             IMeasurementDataItem distribution = Child(Child(Child(driver.MeasuredDataItems[0], ""), "3"), "4");
             Assert.Equal(new[] { "24.5 ms", "28 mA" }, Child(distribution, "1").Measurements.Single().Values.Select(v => v.Value + " " + v.Unit));
             Assert.Equal(new[] { "0.92 Ohm", "250 A" }, Child(distribution, "2").Measurements.Single().Values.Select(v => v.Value + " " + v.Unit));
+            // A Zrs record (type 30): function 25, the short-circuit current, goes to the _Ik fields.
+            IReadInMeasurementValue ik = Child(distribution, "3").Measurements.Single().Values[1];
+            Assert.Equal(new object[] { "510 A", MeasurementSheet_MeasurementValues.Distr_Circuit_Zinternal_Ik, MeasurementSheetLine_MeasurementValues.Group_Circuit_Zinternal_Ik },
+                new object[] { ik.Value + " " + ik.Unit, ik.UseAsDistributionValue, ik.UseAsDistributionGroupValue });
         }
 
         [Theory]
