@@ -137,7 +137,7 @@ static class Program
                 case "topath":
                     Need<IDownloadToPath>(driver).DownloadToPath(arg, args[3]);
                     bool busy = false;
-                    while (!(busy && !driver.IsBusy))
+                    while (!(busy && !driver.IsBusy) && driver.LastException == null)
                     {
                         busy |= driver.IsBusy;
                         Application.DoEvents();

@@ -52,71 +52,80 @@ namespace Selvivo.Instruments
         }
 
         /// <summary>
-        /// async void means callers cannot await completion or catch exceptions thrown after the
-        /// first await. Those include port failures and download errors.
+        /// async void means callers cannot await completion or catch exceptions. A failure, such as
+        /// a port, download or file error, is kept in LastException and ends the job (IsBusy false).
         /// </summary>
         public async void DownloadToPath(string path, string port)
         {
-            DirectoryInfo dirinfo = null;
-
-            // Any failure while checking or creating the directory is reported as one generic
-            // error, and the original exception is dropped.
             try
             {
-                dirinfo = new DirectoryInfo(path);
-                if (!dirinfo.Exists)
-                {
-                    dirinfo.Create();
-                }
-            }
-            catch
-            {
-                throw new Exception("The specified path doesn't exist.");
-            }
+                DirectoryInfo dirinfo = null;
 
-            // Opened at 115200 baud, with 10000 timeouts and 3, off the calling thread. IsBusy is
-            // set before, so the caller sees the job running as soon as this returns.
-            base.IsBusy = true;
-            var instrument = await Task.Run(() => Channel.Serial.Open(port, 115200, 10000, 10000, 3));
-
-            using (instrument)
-            {
-                // If the instrument is not online, nothing is downloaded.
-                if (await instrument.IsOnline())
+                // Any failure while checking or creating the directory is reported as one generic
+                // error, and the original exception is dropped.
+                try
                 {
-                    try
+                    dirinfo = new DirectoryInfo(path);
+                    if (!dirinfo.Exists)
                     {
-                        var workspaces = await Task.Run(() => instrument.GetWorkspaces());
-                        if (workspaces.Count() > 0)
+                        dirinfo.Create();
+                    }
+                }
+                catch
+                {
+                    throw new Exception("The specified path doesn't exist.");
+                }
+
+                // Opened at 115200 baud, with 10000 timeouts and 3, off the calling thread. IsBusy is
+                // set before, so the caller sees the job running as soon as this returns.
+                base.IsBusy = true;
+                var instrument = await Task.Run(() => Channel.Serial.Open(port, 115200, 10000, 10000, 3));
+
+                using (instrument)
+                {
+                    // If the instrument is not online, nothing is downloaded.
+                    if (await instrument.IsOnline())
+                    {
+                        try
                         {
-                            for (int i = 0; i < workspaces.Count(); i++)
+                            var workspaces = await Task.Run(() => instrument.GetWorkspaces());
+                            if (workspaces.Count() > 0)
                             {
-                                int s = 1;
-                                var fileinfo = new FileInfo(Path.Combine(path, workspaces.ToList()[i].Name + ".padfx"));
-
-                                // Existing files are never overwritten. The first free name among
-                                // Name.padfx, Name_1.padfx, Name_2.padfx and so on is used.
-                                while (fileinfo.Exists)
+                                for (int i = 0; i < workspaces.Count(); i++)
                                 {
-                                    fileinfo = new FileInfo(Path.Combine(path, workspaces.ToList()[i].Name + "_" + s.ToString() + ".padfx"));
-                                    s++;
-                                }
+                                    int s = 1;
+                                    var fileinfo = new FileInfo(Path.Combine(path, workspaces.ToList()[i].Name + ".padfx"));
 
-                                var workspace = await instrument.DownloadWorkspace(workspaces.ToList()[i]);
-                                using (var padfx = Channel.Padfx.Open(fileinfo.ToString()))
-                                {
-                                    await padfx.UploadWorkspace(workspace);
+                                    // Existing files are never overwritten. The first free name among
+                                    // Name.padfx, Name_1.padfx, Name_2.padfx and so on is used.
+                                    while (fileinfo.Exists)
+                                    {
+                                        fileinfo = new FileInfo(Path.Combine(path, workspaces.ToList()[i].Name + "_" + s.ToString() + ".padfx"));
+                                        s++;
+                                    }
+
+                                    var workspace = await instrument.DownloadWorkspace(workspaces.ToList()[i]);
+                                    using (var padfx = Channel.Padfx.Open(fileinfo.ToString()))
+                                    {
+                                        await padfx.UploadWorkspace(workspace);
+                                    }
                                 }
                             }
                         }
+                        finally
+                        {
+                            base.IsBusy = false;
+                        }
                     }
-                    finally
-                    {
+                    else
                         base.IsBusy = false;
-                    }
                 }
-                else
-                    base.IsBusy = false;
+            }
+            catch (Exception ex)
+            {
+                // Kept for the caller, which cannot catch what an async void method throws.
+                LastException = ex;
+                base.IsBusy = false;
             }
         }
 

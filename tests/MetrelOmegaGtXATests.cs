@@ -78,6 +78,10 @@ namespace Selvivo.Instruments.Tests
                 Assert.True(TesterLine.Pump(() => !driver.IsBusy, 45));
                 Assert.Equal("PING\nPING\nPING\n", line.Received);
             }
+            // A port that cannot be opened ends the job too, with the failure kept for the caller.
+            driver.DownloadToPath(dir, Path.Combine(dir, "no-such-port"));
+            Assert.True(TesterLine.Pump(() => !driver.IsBusy, 10));
+            Assert.IsType<IOException>(driver.LastException);
             Assert.Empty(Directory.GetFiles(dir));
             Directory.Delete(dir, true);
         }
