@@ -574,7 +574,7 @@ namespace Selvivo.Instruments
 
                 // The command is sent again on each pass until the buffer starts with "<", with a
                 // 2 s wait after each send. After that, the loop only reads until a closing tag
-                // arrives.
+                // arrives, or fails after 2 s without data.
                 do
                 {
                     Application.DoEvents();
@@ -629,6 +629,10 @@ namespace Selvivo.Instruments
                         }
                         LastReceipTime = DateTime.Now.Ticks;
                     }
+                    // A tester that stops sending before the closing tag ends the download after
+                    // 2 s without data.
+                    else if (!retry && DateTime.Now.Ticks - LastReceipTime > 20000000)
+                        throw new Exception(Messages.S2111);
 
                     // The device answers errors with a bare numeric code and a newline. A code is
                     // recognised only when it is the whole buffer, so a code mixed with XML is not

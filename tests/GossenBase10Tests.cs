@@ -116,14 +116,23 @@ namespace Selvivo.Instruments.Tests
             Assert.Equal("> 19.99", Value(m2, "Protective conductor resistance").Value);
         }
 
-        [Fact]
-        public void ASilentTesterFailsTheDownload()
+        [Theory]
+        [InlineData("silent.txt")]
+        [InlineData("gmsecutestbase10-stops.txt")]
+        public void ASilentTesterFailsTheDownload(string script)
         {
+            typeof(GMSecutestBase10).GetField("xmllanguagelist", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             var driver = new GMSecutestBase10();
             InstrumentEventArgs complete = null;
             driver.DownloadMeasurementsComplete += (s, e) => complete = e;
-            using (var line = new TesterLine("silent.txt"))
+            // A download that would not end by itself is interrupted after 30 s, and then reports no completion.
+            using (var stop = new System.Windows.Forms.Timer { Interval = 30000 })
+            using (var line = new TesterLine(script))
+            {
+                stop.Tick += (s, e) => driver.Interrupt();
+                stop.Start();
                 driver.DownloadMeasurements(line.Port);
+            }
             Assert.False(complete.DownloadSuccessFull);
             Assert.Equal(Message("S2100"), driver.LastException.Message);
         }
