@@ -1216,6 +1216,8 @@ namespace Selvivo.Instruments
             string[] lines = null;
             List<string> columnnames = null;
             List<string> values = null;
+            // A comma separates fields only outside quotes, where an even number of quotes follows.
+            Regex separator = new Regex(",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
 
             #region ================ Read file header line
             // Reading as UTF-8 keeps accented headers, such as the German and French ones, intact
@@ -1224,7 +1226,7 @@ namespace Selvivo.Instruments
             if (lines != null && lines.Length > 0)
                 // Could be columnnames so we build a reference object, containing everything
                 // BUT the values
-                columnnames = Regex.Split(lines[0], ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)").ToList();
+                columnnames = separator.Split(lines[0]).ToList();
             else
             {
                 // With an empty file there are no headers, and the row loop below does not run
@@ -1247,7 +1249,7 @@ namespace Selvivo.Instruments
                 // are still read.
                 try
                 {
-                    values = Regex.Split(lines[i], ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)").ToList();
+                    values = separator.Split(lines[i]).ToList();
                     for (int j = 0; j < values.Count; j++)
                         values[j] = RemoveQuotationMarks(values[j]);
 
